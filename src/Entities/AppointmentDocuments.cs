@@ -1,0 +1,18 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.AspNetCore.Http;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace DORNEVIO.Entities;
+/// <summary>
+/// Upload form model for appointment documents. UploadFile is non-nullable, and Description is
+/// optional.
+/// </summary>
+[Keyless]
+public class AppointmentDocuments
+{
+    public int Id { get; set; }
+    public int AppointmentId { get; set; }
+    public string? Description { get; set; }
+    public IFormFile UploadFile { get; set; }
+}

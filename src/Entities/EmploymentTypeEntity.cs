@@ -1,0 +1,19 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace DORNEVIO.Entities
+{
+    public class EmploymentTypeEntity
+    {
+        [Key]
+        public int EmploymentTypeId { get; set; }
+        public string? EmploymentType { get; set; }
+        public int AddedBy { get; set; }
+        /// <summary>
+        /// Local server time at construction. Status defaults to Active for new rows.
+        /// </summary>
+        public DateTime? CreatedDate { get; set; } = DateTime.Now;
+        public DateTime? UpdatedDate { get; set; }
+        public string? Status { get; set; } = "Active";
+    }
+}

@@ -1,0 +1,9 @@
+namespace DORNEVIO.Entities
+{
+    /// <summary>
+    /// Declares no members, so an instance carries no state.
+    /// </summary>
+    public class HomeEntity
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace DORNEVIO.Models
+{
+    //<summary>
+    // User Model used for save and retrieve database values
+    //</summary>
+
+    public partial class UserModel : DORNEVIO.Helpers.MasterModel
+    {
+    }
+}
