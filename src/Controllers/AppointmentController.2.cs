@@ -1,18 +1,15 @@
 using DORNEVIO.Helpers;
 using DORNEVIO.Entities;
 using DORNEVIO.Models;
-using DORNEVIO.Models.Admin;
-using DevExpress.XtraPrinting.DataNodes;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.Data.SqlClient;
+using Npgsql;
 using Microsoft.IdentityModel.Tokens;
 using RestSharp;
 using Serilog;
 using System.IdentityModel.Tokens.Jwt;
 using System.Security.Claims;
 using System.Text.Json;
-using static DORNEVIO.Entities.Entity;
 using System.Net.Http;
 
 namespace DORNEVIO.Controllers

@@ -1,11 +1,10 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Models;
-using DORNEVIO.repositories;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Routing;
-using Microsoft.Data.SqlClient;
+using Npgsql;
 using Microsoft.EntityFrameworkCore;
 using System;
 

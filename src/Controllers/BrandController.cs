@@ -1,7 +1,6 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Models;
-using DORNEVIO.ViewModel;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.IdentityModel.Tokens;

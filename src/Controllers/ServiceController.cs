@@ -14,7 +14,6 @@ using System.Net;
 using System.Security.Claims;
 using System.Text.Json;
 using Twilio.TwiML;
-using DevExpress.XtraReports.UI;
 using System.Net.Http.Headers;
 
 namespace DORNEVIO.Controllers

@@ -14,7 +14,9 @@ namespace DORNEVIO.Entities
     /// </summary>
     public class DornevioDbContext : DbContext
     {
-        
+        // The code writes DateTime.Now (Kind Local): map DateTime to timestamp without time zone.
+        static DornevioDbContext() => AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+
         /// <summary>
         /// By default EF Core maps each set to a table named after its property, so renaming a
         /// property changes the database object it reads and writes.
@@ -126,10 +128,10 @@ namespace DORNEVIO.Entities
              .AddJsonFile("appsettings.json")
              .Build();
             // If the IdentityConnection entry is absent, GetConnectionString returns null and
-            // UseSqlServer throws. EnableRetryOnFailure retries transient SQL Server errors. While
+            // UseNpgsql throws. EnableRetryOnFailure retries transient database errors. While
             // it is on, a transaction begun by hand must run inside
             // Database.CreateExecutionStrategy().Execute, or EF Core throws.
-            optionsBuilder.UseSqlServer(configuration.GetConnectionString("IdentityConnection"),
+            optionsBuilder.UseNpgsql(configuration.GetConnectionString("IdentityConnection"),
                       options => options.EnableRetryOnFailure());
         }
 

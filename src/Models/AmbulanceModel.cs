@@ -1,6 +1,6 @@
 using DORNEVIO.Entities;
 using Microsoft.EntityFrameworkCore;
-using static DORNEVIO.Helpers.JWT;
+using DORNEVIO.Helpers.JWT;
 namespace DORNEVIO.Models
 
 {

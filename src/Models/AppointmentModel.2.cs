@@ -1,7 +1,7 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Helpers.JWT;
-using Microsoft.Data.SqlClient;
+using Npgsql;
 using Microsoft.EntityFrameworkCore;
 using Serilog;
 using System;
@@ -17,9 +17,9 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var StartTimeParam = new SqlParameter("@StartTime", StartTime);
-                var EndTimeParam = new SqlParameter("@EndTime", EndTime);
-                var _data = db.hth_GetAvlDriversBetweenGivenSlotsNew.FromSqlRaw("exec hth_GetAvlDriversBetweenGivenSlotsNew @StartTime,@EndTime", StartTimeParam, EndTimeParam).ToList();
+                var StartTimeParam = new NpgsqlParameter("@StartTime", StartTime);
+                var EndTimeParam = new NpgsqlParameter("@EndTime", EndTime);
+                var _data = db.hth_GetAvlDriversBetweenGivenSlotsNew.FromSqlRaw("SELECT * FROM hth_GetAvlDriversBetweenGivenSlotsNew(@StartTime,@EndTime)", StartTimeParam, EndTimeParam).ToList();
                 return new Ret { status = true, message = FetchMessage(_data, "Driver Slots"), data = _data ?? new() };
             }
             catch

@@ -1,6 +1,4 @@
 using DORNEVIO.Entities;
-using DORNEVIO.OnlinePayment;
-using DevExpress.XtraReports.UI;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

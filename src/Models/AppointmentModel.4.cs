@@ -4,7 +4,7 @@ using System.Linq;
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Helpers.JWT;
-using Microsoft.Data.SqlClient;
+using Npgsql;
 using Microsoft.EntityFrameworkCore;
 using Serilog;
 
@@ -57,9 +57,9 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var appointmentIdParam = new SqlParameter("@appointmentId", AppointmentId);
-                var reasonParam = new SqlParameter("@CancelationReason", CancelationReason == null ? "" : CancelationReason);
-                var result = db.hth_CancelAppointments.FromSqlRaw("exec hth_CancelAppointments @appointmentId,@CancelationReason", appointmentIdParam, reasonParam).ToList();
+                var appointmentIdParam = new NpgsqlParameter("@appointmentId", AppointmentId);
+                var reasonParam = new NpgsqlParameter("@CancelationReason", CancelationReason == null ? "" : CancelationReason);
+                var result = db.hth_CancelAppointments.FromSqlRaw("SELECT * FROM hth_CancelAppointments(@appointmentId,@CancelationReason)", appointmentIdParam, reasonParam).ToList();
                
                 if (result == null)
                 {

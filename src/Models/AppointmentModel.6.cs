@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 using System.Data;
 
-using System.Data.SqlClient;
+using Npgsql;
 
 using System.IO;
 
@@ -26,7 +26,6 @@ using System.Text.Json;
 
 using System.Text.Json.Nodes;
 
-using Schedyo.Entities;
 
 
 
@@ -41,12 +40,12 @@ public partial class AppointmentModel : MasterModel
     {
         try
         {
-            SqlParameter[] param = new SqlParameter[1];
-            JsonObject serializedCancel = JsonObject.Parse(JsonSerializer.Serialize(je.JsonString));
+            NpgsqlParameter[] param = new NpgsqlParameter[1];
+            JsonObject serializedCancel = JsonObject.Parse(JsonSerializer.Serialize(je.JsonString)).AsObject();
             DBHelper db = new(this.db.GetConnectionString());
 
             // Prepare parameters
-            param[0] = new SqlParameter("@JsonString", serializedCancel.ToString());
+            param[0] = new NpgsqlParameter("@JsonString", serializedCancel.ToString());
 
             // Execute the stored procedure
             DataSet dataSet = db.ExecuteDataSetSP("PKG_SAVE_APPOINTMENT_CANCEL_REASON", param);
@@ -79,7 +78,7 @@ public partial class AppointmentModel : MasterModel
         }
     }
 
-    Schedyo.Helpers.AuditLog auditLog = new Schedyo.Helpers.AuditLog();
+    DORNEVIO.Helpers.AuditLog auditLog = new DORNEVIO.Helpers.AuditLog();
     #region Save Appointment Documents
     public Ret SaveAppointmentDocuments(AppointmentDocuments entityForm, DORNEVIO.Helpers.JWT.JwtStatus jwData)
     {

@@ -1,7 +1,7 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Helpers.JWT;
-using Microsoft.Data.SqlClient;
+using Npgsql;
 using Microsoft.EntityFrameworkCore;
 using Serilog;
 using System;
@@ -92,13 +92,13 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var UserId = new SqlParameter("@UserId", jwData.UserId);
-                var FromDate = new SqlParameter("@FromDate", fromDate);
-                var ToDate = new SqlParameter("@ToDate", toDate);
+                var UserId = new NpgsqlParameter("@UserId", jwData.UserId);
+                var FromDate = new NpgsqlParameter("@FromDate", fromDate);
+                var ToDate = new NpgsqlParameter("@ToDate", toDate);
 
-                var portfolio = new SqlParameter("@portfolioId", portfolioId);
+                var portfolio = new NpgsqlParameter("@portfolioId", portfolioId);
 
-                var data = (db.hth_AppointmentDashboard.FromSqlRaw("exec hth_AppointmentDashboard @UserId,@FromDate,@ToDate,@portfolioId", UserId, FromDate, ToDate, portfolio)).ToList();
+                var data = (db.hth_AppointmentDashboard.FromSqlRaw("SELECT * FROM hth_AppointmentDashboard(@UserId,@FromDate,@ToDate,@portfolioId)", UserId, FromDate, ToDate, portfolio)).ToList();
                 return new Ret { status = true, message = FetchMessage(data, "Dashboard"), data = data.FirstOrDefault() };
             }
             catch (System.Exception)
@@ -252,7 +252,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                object data = db.hth_GetAllTodayAppointments.FromSqlRaw("exec hth_GetAllTodayAppointments").ToList();
+                object data = db.hth_GetAllTodayAppointments.FromSqlRaw("SELECT * FROM hth_GetAllTodayAppointments()").ToList();
 
                 return new Ret { status = true, message = FetchMessage(data, "Appointment"), data = data ?? new { } };
             }
@@ -266,9 +266,9 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var id = new SqlParameter("@PhysicianId", Id);
-                var newDate = new SqlParameter("@Date", date);
-                object data = db.hth_GetPhysicianSlots.FromSqlRaw("exec hth_GetPhysicianSlots @PhysicianId,@Date", id, newDate).ToList();
+                var id = new NpgsqlParameter("@PhysicianId", Id);
+                var newDate = new NpgsqlParameter("@Date", date);
+                object data = db.hth_GetPhysicianSlots.FromSqlRaw("SELECT * FROM hth_GetPhysicianSlots(@PhysicianId,@Date)", id, newDate).ToList();
 
                 return new Ret { status = true, message = FetchMessage(data, "Physician Slots"), data = data ?? new { } };
             }
@@ -282,11 +282,11 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var Start = new SqlParameter("@StartTime", StartTime);
-                var End = new SqlParameter("@EndTime", EndTime);
+                var Start = new NpgsqlParameter("@StartTime", StartTime);
+                var End = new NpgsqlParameter("@EndTime", EndTime);
 
                 var data = db.hth_GetAvlPhysiciansBetweenGivenSlotsNew
-                     .FromSqlRaw("exec hth_GetAvlPhysiciansBetweenGivenSlotsNew @StartTime,@EndTime", Start, End)
+                     .FromSqlRaw("SELECT * FROM hth_GetAvlPhysiciansBetweenGivenSlotsNew(@StartTime,@EndTime)", Start, End)
                      .ToList();
 
                 var portofioData = db.ClinicianPortfolio.Join(db.Users, a => a.UserId, b => b.UserId, (a, b) => new { a, b })

@@ -1,6 +1,7 @@
 using DORNEVIO.Entities;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using DORNEVIO.Helpers;
+using JWT = DORNEVIO.Helpers.JWT;
 
 namespace DORNEVIO.Models
 {

@@ -62,7 +62,7 @@ public class MedicineModel : MasterModel
             // The row shape comes from the stored procedure, so its result columns must match the
             // hth_GetAllMedicine entity mapping or materialisation fails.
             var data = db.hth_GetAllMedicine
-              .FromSqlRaw("exec hth_GetAllMedicine").ToList();
+              .FromSqlRaw("SELECT * FROM hth_GetAllMedicine()").ToList();
 
             // Unlike the by-id lookups, an empty result is returned as an empty list, not an empty
             // object.
@@ -99,7 +99,7 @@ public class MedicineModel : MasterModel
         {
             // Stock figures come entirely from the stored procedure; nothing here filters or
             // totals them.
-            var data = db.hth_GetMedicineStockDetails.FromSqlRaw("exec hth_GetMedicineStockDetails").ToList();
+            var data = db.hth_GetMedicineStockDetails.FromSqlRaw("SELECT * FROM hth_GetMedicineStockDetails()").ToList();
 
             return new Ret { status = true, message = FetchMessage(data, "Medicine Stock"), data = data };
         }
@@ -117,7 +117,7 @@ public class MedicineModel : MasterModel
         {
             // Which medicines count as available is decided inside the stored procedure, not in
             // this code.
-            var data = db.hth_GetAllAvailableMedicine.FromSqlRaw("exec hth_GetAllAvailableMedicine").ToList();
+            var data = db.hth_GetAllAvailableMedicine.FromSqlRaw("SELECT * FROM hth_GetAllAvailableMedicine()").ToList();
 
             return new Ret { status = true, message = FetchMessage(data, "Medicine"), data = data };
         }

@@ -42,7 +42,7 @@ namespace DORNEVIO.Models
             {
                 var data = db.SourceofReferral.Where(x => x.Id == id).FirstOrDefault();
                 // A missing row still returns status true, with an empty object as data.
-                return new Ret { status = true, message = FetchMessage(data, "Source of Referral"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Source of Referral"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -54,7 +54,7 @@ namespace DORNEVIO.Models
             try
             {
                 var data = db.SourceofReferral.ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Source of Referral"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Source of Referral"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -67,7 +67,7 @@ namespace DORNEVIO.Models
             {
                 // Matches only the exact string "Active", so other casing or spacing is excluded.
                 var data = db.SourceofReferral.Where(x => x.Status == "Active").ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Source of Referral"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Source of Referral"), data = (object)data ?? new { } };
             }
             catch
             {

@@ -37,7 +37,7 @@ namespace DORNEVIO.Models
 
                 var data = db.Speciality.Where(x => x.SpecialityId == id).FirstOrDefault();
                 // A missing row still returns status true, with an empty object as data.
-                return new Ret { status = true, message = FetchMessage(data, "Provider Type"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Provider Type"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -49,7 +49,7 @@ namespace DORNEVIO.Models
             try
             {
                 var data = db.Speciality.ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Provider Type"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Provider Type"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -64,7 +64,7 @@ namespace DORNEVIO.Models
             try
             {
                 var data = db.Speciality.ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Provider Type"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Provider Type"), data = (object)data ?? new { } };
             }
             catch
             {

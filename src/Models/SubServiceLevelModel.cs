@@ -64,7 +64,7 @@ namespace DORNEVIO.Models
      });
                 // The query is deferred, so it runs only when enumerated, after this try block has
                 // returned.
-                return new Ret { status = true, message = FetchMessage(data, "Service Sub Level"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Service Sub Level"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -107,7 +107,7 @@ namespace DORNEVIO.Models
             try
             {
                 var data = db.SubServiceLevel.ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Service Sub Level"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Service Sub Level"), data = (object)data ?? new { } };
             }
             catch
             {

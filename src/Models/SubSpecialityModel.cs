@@ -39,7 +39,7 @@ namespace DORNEVIO.Models
 
                 var data = db.SubSpeciality.Where(x => x.SubSpecialityId == id).FirstOrDefault();
                 // A missing row still returns status true, with an empty object as data.
-                return new Ret { status = true, message = FetchMessage(data, "Sub - Speciality"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Sub - Speciality"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -51,7 +51,7 @@ namespace DORNEVIO.Models
             try
             {
                 var data = db.SubSpeciality.ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Sub - Speciality"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Sub - Speciality"), data = (object)data ?? new { } };
             }
             catch
             {
@@ -66,7 +66,7 @@ namespace DORNEVIO.Models
             try
             {
                 var data = db.SubSpeciality.ToList();
-                return new Ret { status = true, message = FetchMessage(data, "Sub - Speciality"), data = data ?? new { } };
+                return new Ret { status = true, message = FetchMessage(data, "Sub - Speciality"), data = (object)data ?? new { } };
             }
             catch
             {

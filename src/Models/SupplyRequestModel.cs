@@ -1,10 +1,9 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Helpers.JWT;
-using DORNEVIO.Helpers.Twilio;
 using Newtonsoft.Json;
 using System;
-using System.Data.SqlClient;
+using Npgsql;
 using System.Linq;
 using System.Net.Mail;
 

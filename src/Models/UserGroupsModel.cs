@@ -1,11 +1,9 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using DORNEVIO.Helpers.JWT;
-using DORNEVIO.Helpers.Twilio;
 using Newtonsoft.Json;
-using Valvavik.Helpers;
 using System.Data;
-using System.Data.SqlClient;
+using Npgsql;
 using System.Net.Mail;
 using System.Text.RegularExpressions;
 
@@ -19,7 +17,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                SqlParameter[] param = new SqlParameter[0];
+                NpgsqlParameter[] param = new NpgsqlParameter[0];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_GetAllUserGroups", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
@@ -42,9 +40,9 @@ namespace DORNEVIO.Models
         {
             try
             {
-                SqlParameter[] param = new SqlParameter[1];
+                NpgsqlParameter[] param = new NpgsqlParameter[1];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
-                param[0] = new SqlParameter("@GroupId", GroupId);
+                param[0] = new NpgsqlParameter("@GroupId", GroupId);
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_GetAllAccessLinks", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -66,10 +64,10 @@ namespace DORNEVIO.Models
             try
             {
                 string mess = "User group assigned successfully!";
-                SqlParameter[] param = new SqlParameter[2];
+                NpgsqlParameter[] param = new NpgsqlParameter[2];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
-                param[0] = new SqlParameter("@UserId", entity.UserId);
-                param[1] = new SqlParameter("@GroupId", entity.GroupId);
+                param[0] = new NpgsqlParameter("@UserId", entity.UserId);
+                param[1] = new NpgsqlParameter("@GroupId", entity.GroupId);
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_AssignGroupToUser", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -90,9 +88,9 @@ namespace DORNEVIO.Models
         {
             try
             {
-                SqlParameter[] param = new SqlParameter[1];
+                NpgsqlParameter[] param = new NpgsqlParameter[1];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
-                param[0] = new SqlParameter("@UserId", UserId);
+                param[0] = new NpgsqlParameter("@UserId", UserId);
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_GetAllAccessLinksByUser", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -114,10 +112,10 @@ namespace DORNEVIO.Models
             try
             {
                 string mess = "Group assigned successfully!";
-                SqlParameter[] param = new SqlParameter[2];
+                NpgsqlParameter[] param = new NpgsqlParameter[2];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
-                param[0] = new SqlParameter("@AccessLinks", entity.AccessLinks);
-                param[1] = new SqlParameter("@GroupId", entity.GroupId);
+                param[0] = new NpgsqlParameter("@AccessLinks", entity.AccessLinks);
+                param[1] = new NpgsqlParameter("@GroupId", entity.GroupId);
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_UpdateStatusAccessLinks", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
@@ -138,7 +136,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                SqlParameter[] param = new SqlParameter[0];
+                NpgsqlParameter[] param = new NpgsqlParameter[0];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_GetAssignedUserGroup", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
@@ -161,7 +159,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                SqlParameter[] param = new SqlParameter[0];
+                NpgsqlParameter[] param = new NpgsqlParameter[0];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_GetInvoiceSummary", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
@@ -184,7 +182,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                SqlParameter[] param = new SqlParameter[0];
+                NpgsqlParameter[] param = new NpgsqlParameter[0];
                 DBHelper dbhelper = new DBHelper(db.GetConnectionString());
                 DataSet ds = dbhelper.ExecuteDataSetSP("hth_GetInvoiceService", param);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)

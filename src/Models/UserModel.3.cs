@@ -1,12 +1,10 @@
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
-using DevExpress.Pdf.Native;
+using JWT = DORNEVIO.Helpers.JWT;
 using FastMember;
-using DevExpress.Data.Linq.Helpers;
-using DevExpress.Office.Utils;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using System.Data.SqlClient;
+using Npgsql;
 using Serilog;
 using System;
 using System.IO;
@@ -15,8 +13,6 @@ using System.Dynamic;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using DevExpress.DataProcessing;
-using DORNEVIO.Models.NotificationService;
 using Swashbuckle.AspNetCore.SwaggerGen;
 
 namespace DORNEVIO.Models
@@ -364,9 +360,9 @@ namespace DORNEVIO.Models
             DBHelper db = new DBHelper(this.db.GetConnectionString());
             JsonObject json = null;
             json = (JsonObject)JsonNode.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(entity));
-            SqlParameter[] sqlParameter = new SqlParameter[]
+            NpgsqlParameter[] sqlParameter = new NpgsqlParameter[]
             {
-           new SqlParameter("@JsonString", json.ToString())
+           new NpgsqlParameter("@JsonString", json.ToString())
             };
             DataSet ds = db.ExecuteDataSetSP("PKG_CHECK_ONLINE_VACATION", sqlParameter);
             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)

@@ -14,9 +14,8 @@ using System.Net.Http.Headers;
 
 namespace DORNEVIO.Models
 {
-    public class UserModel : MasterModel
+    public partial class UserModel : MasterModel
     {
-        private DornevioDbContext db;
         /// <summary>
         /// Deletes the user, its portfolio entries and clinical details in one SaveChanges, then
         /// logs a snapshot. Returns status false with a message instead of throwing.

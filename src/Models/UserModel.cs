@@ -1,10 +1,9 @@
-using System.Data.SqlClient;
+using Npgsql;
 using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 using System.Net.Mail;
 using System.Net.Mime;
 using System.Net.NetworkInformation;
-using static DORNEVIO.Entities.TokenEntity;
 using System.Security.Cryptography;
 
 namespace DORNEVIO.Models

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DORNEVIO.Entities
+{
+    public class SupplyRequestInfo
+    {
+        public List<SupplyRequestEntity> supplyRequestEntities { get; set; }
+    }
+}

@@ -1,0 +1,57 @@
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.IdentityModel.Tokens;
+using System.IdentityModel.Tokens.Jwt;
+using System.Net.Http.Json;
+using System.Security.Claims;
+using System.Text;
+using System.Text.Json;
+using DORNEVIO.Helpers;
+
+namespace DORNEVIO.Tests
+{
+    /// <summary>
+    /// The program as it runs, with its routes, over the database that setup.sh prepared.
+    /// Tokens are minted as stubs/signin.py mints them.
+    /// </summary>
+    public class Api : WebApplicationFactory<Program>
+    {
+        public static string Token(int userId, int seconds = 3600, string key = null)
+        {
+            var credentials = new SigningCredentials(new SymmetricSecurityKey(Encoding.UTF8.GetBytes(key ?? CommonLogic.Settings["Jwt:Key"])), SecurityAlgorithms.HmacSha256);
+            var now = DateTime.UtcNow;
+            var jwt = new JwtSecurityToken(claims: new[] { new Claim("UserId", userId.ToString()) },
+                notBefore: now.AddSeconds(Math.Min(seconds, 0) - 60), expires: now.AddSeconds(seconds), signingCredentials: credentials);
+            return new JwtSecurityTokenHandler().WriteToken(jwt);
+        }
+
+        /// <summary>POSTs the body as JSON to api/ROUTE with the token (admin user 1 unless told) and reads the reply.</summary>
+        public JsonElement Post(string route, object body = null, string token = "admin")
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, "api/" + route) { Content = JsonContent.Create(body ?? new { }) };
+            if (token != null) request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + (token == "admin" ? Token(1) : token));
+            var response = CreateClient().SendAsync(request).Result;
+            return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
+        }
+
+        /// <summary>POSTs a multipart form (field name to string or file bytes) and reads the reply.</summary>
+        public JsonElement PostForm(string route, Dictionary<string, object> fields, string token = "admin")
+        {
+            var form = new MultipartFormDataContent();
+            foreach (var (name, value) in fields)
+            {
+                if (value is byte[] bytes) form.Add(new ByteArrayContent(bytes), name, name + ".txt");
+                else form.Add(new StringContent(value.ToString()), name);
+            }
+            var request = new HttpRequestMessage(HttpMethod.Post, "api/" + route) { Content = form };
+            if (token != null) request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + (token == "admin" ? Token(1) : token));
+            var response = CreateClient().SendAsync(request).Result;
+            return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
+        }
+
+        /// <summary>A name no other test or run has used.</summary>
+        public static string Unique(string prefix) => prefix + "-" + Guid.NewGuid().ToString("N")[..8];
+    }
+
+    [CollectionDefinition("api")]
+    public class ApiCollection : ICollectionFixture<Api> { }
+}
