@@ -11,7 +11,7 @@ from http.server import BaseHTTPRequestHandler, HTTPServer
 class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         body = json.loads(self.rfile.read(int(self.headers.get("Content-Length", 0))) or b"{}")
-        reply = json.dumps({"translatedText": "[%s] %s" % (body.get("target", "ar"), body.get("text", ""))}).encode()
+        reply = json.dumps({"translatedText": "[%s] %s" % (body.get("target", "ar"), body.get("text") or "")}).encode()
         self.send_response(200)
         self.send_header("Content-Type", "application/json")
         self.send_header("Content-Length", str(len(reply)))

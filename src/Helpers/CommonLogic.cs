@@ -1,9 +1,9 @@
 using DORNEVIO.Entities;
 using Microsoft.EntityFrameworkCore;
 using System.Data;
-using System.Net.Http.Json;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace DORNEVIO.Helpers
@@ -113,7 +113,8 @@ namespace DORNEVIO.Helpers
         /// </summary>
         public static string TranslateText(string text)
         {
-            var response = http.PostAsJsonAsync(Settings["Translation:Url"], new { text, target = "ar" }).Result;
+            var body = new StringContent(JsonSerializer.Serialize(new { text, target = "ar" }), Encoding.UTF8, "application/json");
+            var response = http.PostAsync(Settings["Translation:Url"], body).Result;
             response.EnsureSuccessStatusCode();
             return JsonNode.Parse(response.Content.ReadAsStringAsync().Result)["translatedText"].ToString();
         }
