@@ -902,6 +902,22 @@ $$;
 -- == issue 10: appointments, clinical data ==
 
 -- == issue 11: payments, dashboard, revenue ==
+-- The dashboard counts (AppointmentModel.Dashboard) of the appointments created from FromDate to
+-- ToDate (whole days, both included), of one portfolio or of all when portfolioId is 0.
+CREATE FUNCTION hth_AppointmentDashboard(UserId integer, FromDate text, ToDate text, portfolioId integer)
+RETURNS TABLE("TotalAppointments" integer, "TotalPatients" integer, "Confirmed" integer, "Completed" integer,
+              "WaitList" integer, "Cancelled" integer)
+LANGUAGE sql AS $$
+    SELECT count(*)::integer,
+           count(DISTINCT a."PatientId")::integer,
+           (count(*) FILTER (WHERE a."Status" = 'Confirmed'))::integer,
+           (count(*) FILTER (WHERE a."Status" = 'Completed'))::integer,
+           (count(*) FILTER (WHERE a."Status" = 'WaitList'))::integer,
+           (count(*) FILTER (WHERE a."Status" = 'Cancelled'))::integer
+    FROM "Appointments" a
+    WHERE a."CreatedDate" >= FromDate::date AND a."CreatedDate" < ToDate::date + 1
+      AND (portfolioId = 0 OR a."PortfolioId" = portfolioId)
+$$;
 
 -- == issue 12: reports ==
 

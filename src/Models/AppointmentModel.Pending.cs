@@ -41,15 +41,8 @@ namespace DORNEVIO.Models
         public Ret SchedulaAppointmentreason(ScheduleReason entity) => throw new NotImplementedException();
 
         // == issue 10: clinical data ==
-        public Ret SaveAppointmentPrescription(AppointmentPrescriptionEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetMedicineForPresc(int id) => throw new NotImplementedException();
-        public Ret GetPatientHealthRecords(int id) => throw new NotImplementedException();
 
         // == issue 11: payments and revenue ==
-        public Ret SaveAppointmentPayment(AppointmentPaymentEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetAppPaymentByAppointmentId(int id) => throw new NotImplementedException();
-        public Ret GetAllAppPayment() => throw new NotImplementedException();
-        public Ret GetAppointmentRevenue(AppointmentRevenue entity) => throw new NotImplementedException();
 
         // == issue 12: reports ==
         public bool GetAppointmentStatus(int id) => throw new NotImplementedException();

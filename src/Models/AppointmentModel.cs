@@ -188,7 +188,7 @@ namespace DORNEVIO.Models
 
                 obj.PaymentStatus = entity.Status;
                 obj.PaymentType = entity.PaymentType;
-                obj.PaidAmount = obj.PaidAmount.GetValueOrDefault() + entity.PaidAmount;
+                obj.PaidAmount = obj.PaidAmount.GetValueOrDefault() + entity.PaidAmount.GetValueOrDefault();
                 db.SaveChanges();
 
                 var data = db.Users.Where(x => x.UserId == obj.PatientId).FirstOrDefault();
