@@ -52,8 +52,5 @@ namespace DORNEVIO.Models
         public Ret GetAppointmentRevenue(AppointmentRevenue entity) => throw new NotImplementedException();
 
         // == issue 12: reports ==
-        public bool GetAppointmentStatus(int id) => throw new NotImplementedException();
-        public void SaveInvoice(int id, JwtStatus jwData, DateTime invoiceDate, out string filename) => throw new NotImplementedException();
-        public Ret GenerateInvoice(int id) => throw new NotImplementedException();
     }
 }
