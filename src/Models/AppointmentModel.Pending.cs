@@ -45,8 +45,5 @@ namespace DORNEVIO.Models
         // == issue 11: payments and revenue ==
 
         // == issue 12: reports ==
-        public bool GetAppointmentStatus(int id) => throw new NotImplementedException();
-        public void SaveInvoice(int id, JwtStatus jwData, DateTime invoiceDate, out string filename) => throw new NotImplementedException();
-        public Ret GenerateInvoice(int id) => throw new NotImplementedException();
     }
 }
