@@ -894,6 +894,127 @@ $$;
 -- == issue 6: users and clinicians ==
 
 -- == issue 7: appointments, book and browse ==
+-- AppointmentModel.GetAll / GetById: the appointments a role sees, one row each (AllAppointmentInfo).
+-- Staff (RoleId 1 admin, 2 portfolio lead, 3 coordinator) see all, a provider (4) those assigned
+-- to them through AppointmentResources, a patient (5) their own; any other role none.
+-- ClinicianId/ClinicianName are the first clinician assigned, RemainingClinician the names of the others.
+CREATE FUNCTION hth_GetAllAppointmentsByRole(p_roleid integer, p_userid integer)
+RETURNS TABLE("AppointmentId" integer, "StartTime" text, "EndTime" text, "PatientId" integer, "AddedBy" integer,
+    "Status" text, "CreatedDate" timestamp without time zone, "UpdatedDate" timestamp without time zone,
+    "TeleConsultation" text, "PaymentType" text, "PaymentStatus" text, "ServiceId" integer, "PreferredDate" text,
+    "PreferredTime" text, "InTime" text, "OutTime" text, "Lat" text, "Lng" text, "DriverId" integer,
+    "IsConsentSend" boolean, "Address" text, "PreferredGender" text, "ServiceName" text, "PortfolioName" text,
+    "PatientName" text, "DriverName" text, "PatientMobile" text, "DriverMobile" text, "JsonContent" text,
+    "PortfolioId" integer, "AppointmentCost" numeric, "TotalAppointmentCost" numeric, "ClinicianId" integer,
+    "ClinicianName" text, "ArabicServiceName" text, "PatientGender" text, "PatientDob" text, "PaidAmount" numeric,
+    "AdditionalCharges" numeric, "AdditionalChargesReason" text, "NationalId" text, "PatientMRN" text,
+    "RemainingClinician" text, "DriverInTime" text, "DriverOutTime" text, "Height" text, "Weight" text,
+    "Country" text, "NationalAddress" text, "MaritalStatus" text, "IsFirstAppointment" boolean,
+    "CancelationReason" text, "PackageId" integer, "IsMarkAsCompleted" text, "Type" text)
+LANGUAGE sql AS $$
+    SELECT a."AppointmentId", a."StartTime", a."EndTime", a."PatientId", a."AddedBy",
+        a."Status", a."CreatedDate", a."UpdatedDate",
+        a."TeleConsultation", a."PaymentType", a."PaymentStatus", a."ServiceId", a."PreferredDate",
+        a."PreferredTime", a."InTime", a."OutTime", a."Lat", a."Lng", a."DriverId",
+        a."IsConsentSend", a."Address", a."PreferredGender", s."ServiceName", f."PortfolioName",
+        p."UserName", d."UserName", p."Mobile", d."Mobile", t."JsonContent",
+        a."PortfolioId", a."AppointmentCost", a."TotalAppointmentCost", c."ClinicianId",
+        c."UserName", s."ArabicServiceName", p."Gender", p."DOB", a."PaidAmount",
+        a."AdditionalCharges", a."AdditionalChargesReason", pd."NationalId", pd."PatientMRN",
+        (SELECT string_agg(DISTINCT u."UserName", ', ') FROM "AppointmentResources" r
+            JOIN "Users" u ON u."UserId" = r."ClinicianId"
+            WHERE r."AppointmentId" = a."AppointmentId" AND r."ClinicianId" <> c."ClinicianId"),
+        a."DriverInTime", a."DriverOutTime", pd."Height", pd."Weight",
+        pd."Country", pd."NationalAddress", pd."MaritalStatus", a."IsFirstAppointment",
+        a."CancelationReason", a."PackageId", a."IsMarkAsCompleted", a."Type"
+    FROM "Appointments" a
+    LEFT JOIN "Users" p ON p."UserId" = a."PatientId"
+    LEFT JOIN "PatientDetails" pd ON pd."PatientId" = a."PatientId"
+    LEFT JOIN "Users" d ON d."UserId" = a."DriverId"
+    LEFT JOIN "Service" s ON s."ServiceId" = a."ServiceId"
+    LEFT JOIN "Portfolio" f ON f."PortfolioId" = a."PortfolioId"
+    LEFT JOIN "AppointmentTran" t ON t."AppointmentId" = a."AppointmentId"
+    LEFT JOIN LATERAL (SELECT r."ClinicianId", u."UserName" FROM "AppointmentResources" r
+        LEFT JOIN "Users" u ON u."UserId" = r."ClinicianId"
+        WHERE r."AppointmentId" = a."AppointmentId" ORDER BY r."Id" LIMIT 1) c ON true
+    WHERE p_roleid IN (1, 2, 3)
+       OR (p_roleid = 4 AND EXISTS (SELECT 1 FROM "AppointmentResources" r
+            WHERE r."AppointmentId" = a."AppointmentId" AND r."ClinicianId" = p_userid))
+       OR (p_roleid = 5 AND a."PatientId" = p_userid)
+    ORDER BY a."AppointmentId" DESC
+$$;
+
+-- AppointmentModel.GetAllNew: the same list for a user, by the role the Users row gives them.
+CREATE FUNCTION hth_GetAllAppointmentsByRoleNew(p_userid integer)
+RETURNS TABLE("AppointmentId" integer, "StartTime" text, "EndTime" text, "PatientId" integer, "AddedBy" integer,
+    "Status" text, "CreatedDate" timestamp without time zone, "UpdatedDate" timestamp without time zone,
+    "TeleConsultation" text, "PaymentType" text, "PaymentStatus" text, "ServiceId" integer, "PreferredDate" text,
+    "PreferredTime" text, "InTime" text, "OutTime" text, "Lat" text, "Lng" text, "DriverId" integer,
+    "IsConsentSend" boolean, "Address" text, "PreferredGender" text, "ServiceName" text, "PortfolioName" text,
+    "PatientName" text, "DriverName" text, "PatientMobile" text, "DriverMobile" text, "JsonContent" text,
+    "PortfolioId" integer, "AppointmentCost" numeric, "TotalAppointmentCost" numeric, "ClinicianId" integer,
+    "ClinicianName" text, "ArabicServiceName" text, "PatientGender" text, "PatientDob" text, "PaidAmount" numeric,
+    "AdditionalCharges" numeric, "AdditionalChargesReason" text, "NationalId" text, "PatientMRN" text,
+    "RemainingClinician" text, "DriverInTime" text, "DriverOutTime" text, "Height" text, "Weight" text,
+    "Country" text, "NationalAddress" text, "MaritalStatus" text, "IsFirstAppointment" boolean,
+    "CancelationReason" text, "PackageId" integer, "IsMarkAsCompleted" text, "Type" text)
+LANGUAGE sql AS $$
+    SELECT * FROM hth_GetAllAppointmentsByRole((SELECT u."RoleId" FROM "Users" u WHERE u."UserId" = p_userid), p_userid)
+$$;
+
+-- AppointmentModel.SavePackageAppointmentado: books the visits of a package for a patient. The JSON
+-- holds PatientId, PackageId, AddedBy and what every visit shares (Type, PreferredDate, PreferredTime,
+-- PreferredGender, Address, Lat, Lng, Comments, PaymentType, Status). Each service of the package
+-- (PackageServices) gives PackageVisits appointments (at least one), at its price per visit.
+-- One row: Status 'Success' when visits were booked, 'Failed' when the package has no services.
+CREATE FUNCTION PKG_CREATE_APPOINTMENTS_FOR_PACKAGE(p_json text)
+RETURNS TABLE("Status" text)
+LANGUAGE plpgsql AS $$
+DECLARE
+    j jsonb := p_json::jsonb;
+    booked integer;
+BEGIN
+    INSERT INTO "Appointments" ("PatientId", "ServiceId", "PortfolioId", "PackageId", "Type", "TeleConsultation",
+        "PreferredDate", "PreferredTime", "PreferredGender", "Address", "Lat", "Lng", "Comments", "PaymentType",
+        "AppointmentCost", "TotalAppointmentCost", "Status", "AddedBy", "CreatedDate")
+    SELECT (j->>'PatientId')::integer, ps."ServiceId", s."PortfolioId", ps."PackageId", j->>'Type', ps."TeleConsultation",
+        j->>'PreferredDate', j->>'PreferredTime', j->>'PreferredGender', j->>'Address', j->>'Lat', j->>'Lng',
+        j->>'Comments', j->>'PaymentType', ps."NonCorporatePricePerVisit", ps."NonCorporatePricePerVisit",
+        j->>'Status', (j->>'AddedBy')::integer, LOCALTIMESTAMP
+    FROM "PackageServices" ps
+    LEFT JOIN "Service" s ON s."ServiceId" = ps."ServiceId"
+    CROSS JOIN LATERAL generate_series(1, GREATEST(COALESCE(ps."PackageVisits", 1), 1)) v
+    WHERE ps."PackageId" = (j->>'PackageId')::integer
+    ORDER BY ps."PackageServiceId", v;
+    GET DIAGNOSTICS booked = ROW_COUNT;
+    RETURN QUERY SELECT CASE WHEN booked > 0 THEN 'Success' ELSE 'Failed' END;
+END
+$$;
+
+-- AppointmentModel.GetAllTodayAppointmentsById: the appointments of today (by the date that
+-- StartTime, or PreferredDate while no time is set, begins with: yyyy-MM-dd), with their first
+-- assigned clinician (TodayAppointmentEntity).
+CREATE FUNCTION hth_GetAllTodayAppointments()
+RETURNS TABLE("AppointmentId" integer, "StartTime" text, "EndTime" text, "PreferredDate" text, "PreferredTime" text,
+    "PatientId" integer, "PatientName" text, "PatientMobile" text, "ServiceId" integer, "ServiceName" text,
+    "PortfolioName" text, "ClinicianId" integer, "ClinicianName" text, "DriverId" integer, "DriverName" text,
+    "Address" text, "PaymentStatus" text, "Status" text)
+LANGUAGE sql AS $$
+    SELECT a."AppointmentId", a."StartTime", a."EndTime", a."PreferredDate", a."PreferredTime",
+        a."PatientId", p."UserName", p."Mobile", a."ServiceId", s."ServiceName",
+        f."PortfolioName", c."ClinicianId", c."UserName", a."DriverId", d."UserName",
+        a."Address", a."PaymentStatus", a."Status"
+    FROM "Appointments" a
+    LEFT JOIN "Users" p ON p."UserId" = a."PatientId"
+    LEFT JOIN "Users" d ON d."UserId" = a."DriverId"
+    LEFT JOIN "Service" s ON s."ServiceId" = a."ServiceId"
+    LEFT JOIN "Portfolio" f ON f."PortfolioId" = a."PortfolioId"
+    LEFT JOIN LATERAL (SELECT r."ClinicianId", u."UserName" FROM "AppointmentResources" r
+        LEFT JOIN "Users" u ON u."UserId" = r."ClinicianId"
+        WHERE r."AppointmentId" = a."AppointmentId" ORDER BY r."Id" LIMIT 1) c ON true
+    WHERE substring(COALESCE(NULLIF(a."StartTime", ''), a."PreferredDate") from '^\d{4}-\d{2}-\d{2}')::date = CURRENT_DATE
+    ORDER BY COALESCE(NULLIF(a."StartTime", ''), a."PreferredTime"), a."AppointmentId"
+$$;
 
 -- == issue 8: appointments, service-booking flow ==
 

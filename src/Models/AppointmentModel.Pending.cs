@@ -8,17 +8,6 @@ namespace DORNEVIO.Models
     public partial class AppointmentModel
     {
         // == issue 7: book and browse ==
-        public Ret SaveAppointment(AppointmentEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret SavePackageAppointmentado(PackageAppointment entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetAll(int roleId, int userId, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetAllNew(int id) => throw new NotImplementedException();
-        public Ret GetById(int id) => throw new NotImplementedException();
-        public Ret GetByIdPresc(int id) => throw new NotImplementedException();
-        public Ret GetAppointmentVitalsInfo(int id) => throw new NotImplementedException();
-        public Ret GetAppointmentAllergiesInfo(int id) => throw new NotImplementedException();
-        public Ret GetAppointmentCarePlan(int id) => throw new NotImplementedException();
-        public Ret GetPerticularAppointmentDetails(int id) => throw new NotImplementedException();
-        public string FetchEmailMobile(int id) => throw new NotImplementedException();
 
         // == issue 8: service-booking flow and calendars ==
         public Ret SaveNewAppointments(JsonEntity entity, JwtStatus jwData) => throw new NotImplementedException();
