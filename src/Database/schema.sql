@@ -891,6 +891,100 @@ $$;
 
 -- == issue 5: user groups and invoice summaries ==
 
+-- UserGroups/GetAll: every user group.
+CREATE FUNCTION hth_GetAllUserGroups() RETURNS SETOF "UserGroups" LANGUAGE sql AS $$
+    SELECT * FROM "UserGroups" ORDER BY "GroupId"
+$$;
+
+-- UserGroups/GetAllAccessLinks: the group's access-level rows as one JSON text (the caller parses
+-- the first column); no row when the group has none.
+CREATE FUNCTION hth_GetAllAccessLinks(groupid integer) RETURNS TABLE("Json" text) LANGUAGE sql AS $$
+    SELECT json_agg(a ORDER BY a."UserAccessLevelId")::text
+    FROM "UserAccessLevel" a
+    WHERE a."GroupId" = groupid
+    HAVING count(*) > 0
+$$;
+
+-- UserGroups/UpdateGroupToUser: puts the user in the group; the row written (none when the user or
+-- the group is unknown).
+CREATE FUNCTION hth_AssignGroupToUser(userid integer, groupid integer)
+RETURNS TABLE("UserId" integer, "UserName" text, "GroupId" integer, "GroupName" text) LANGUAGE sql AS $$
+    UPDATE "Users" u SET "GroupId" = g."GroupId"
+    FROM "UserGroups" g
+    WHERE u."UserId" = userid AND g."GroupId" = groupid
+    RETURNING u."UserId", u."UserName", g."GroupId", g."GroupName"
+$$;
+
+-- UserGroups/GetAllAccessLinksByUser: the access-level rows of the user's group, as JSON text.
+CREATE FUNCTION hth_GetAllAccessLinksByUser(userid integer) RETURNS TABLE("Json" text) LANGUAGE sql AS $$
+    SELECT json_agg(a ORDER BY a."UserAccessLevelId")::text
+    FROM "UserAccessLevel" a
+    JOIN "Users" u ON u."GroupId" = a."GroupId"
+    WHERE u."UserId" = userid
+    HAVING count(*) > 0
+$$;
+
+-- UserGroups/UpdateStatus: sets the access links of a group (its one row, made on first use); the
+-- row written (none when the group is unknown).
+CREATE FUNCTION hth_UpdateStatusAccessLinks(accesslinks text, groupid integer)
+RETURNS SETOF "UserAccessLevel" LANGUAGE plpgsql AS $$
+BEGIN
+    RETURN QUERY UPDATE "UserAccessLevel" a SET "AccessLinks" = accesslinks
+        WHERE a."GroupId" = groupid RETURNING a.*;
+    IF NOT FOUND THEN
+        RETURN QUERY INSERT INTO "UserAccessLevel" ("AccessLinks", "GroupId")
+            SELECT accesslinks, g."GroupId" FROM "UserGroups" g WHERE g."GroupId" = groupid
+            RETURNING *;
+    END IF;
+END
+$$;
+
+-- UserGroups/GetAssignedDetailsByUser: the users that have a group, with it.
+CREATE FUNCTION hth_GetAssignedUserGroup()
+RETURNS TABLE("UserId" integer, "UserName" text, "Email" text, "RoleId" integer, "GroupId" integer, "GroupName" text)
+LANGUAGE sql AS $$
+    SELECT u."UserId", u."UserName", u."Email", u."RoleId", g."GroupId", g."GroupName"
+    FROM "Users" u
+    JOIN "UserGroups" g ON g."GroupId" = u."GroupId"
+    ORDER BY u."UserId"
+$$;
+
+-- GetInvoiceSummary (UserGroups/ and Report/): one row per appointment that has a payment, with its
+-- service and the totals of its payments.
+CREATE FUNCTION hth_GetInvoiceSummary()
+RETURNS TABLE("AppointmentId" integer, "InvoiceNumber" text, "InvoiceDate" timestamp, "PatientId" integer,
+    "PatientName" text, "ServiceId" integer, "ServiceName" text, "AppointmentCost" numeric,
+    "TotalAppointmentCost" numeric, "PaidAmount" numeric, "PaymentStatus" text, "PaymentType" text,
+    "Status" text, "Amount" numeric, "PaymentAmount" numeric)
+LANGUAGE sql AS $$
+    SELECT a."AppointmentId", coalesce(a."InvoiceNumber", max(p."InvoiceNumber")), a."InvoiceDate", a."PatientId",
+        u."UserName", a."ServiceId", s."ServiceName", a."AppointmentCost",
+        a."TotalAppointmentCost", a."PaidAmount", a."PaymentStatus", a."PaymentType",
+        a."Status", sum(p."Amount"), sum(p."PaymentAmount")
+    FROM "Appointments" a
+    JOIN "AppointmentPayment" p ON p."AppointmentId" = a."AppointmentId"
+    LEFT JOIN "Service" s ON s."ServiceId" = a."ServiceId"
+    LEFT JOIN "Users" u ON u."UserId" = a."PatientId"
+    GROUP BY a."AppointmentId", s."ServiceId", u."UserId"
+    ORDER BY a."AppointmentId" DESC
+$$;
+
+-- GetInvoiceService (UserGroups/ and Report/): the payments of appointments, each with its service
+-- (the payment's, else the appointment's).
+CREATE FUNCTION hth_GetInvoiceService()
+RETURNS TABLE("Id" integer, "AppointmentId" integer, "InvoiceNumber" text, "ServiceId" integer,
+    "ServiceName" text, "ArabicServiceName" text, "Charge" numeric, "VAT" numeric, "Total" numeric,
+    "Amount" numeric, "PaymentAmount" numeric, "Date" timestamp, "Type" text, "Status" text)
+LANGUAGE sql AS $$
+    SELECT p."Id", p."AppointmentId", p."InvoiceNumber", s."ServiceId",
+        s."ServiceName", s."ArabicServiceName", s."Charge", s."VAT", s."Total",
+        p."Amount", p."PaymentAmount", p."Date", p."Type", p."Status"
+    FROM "AppointmentPayment" p
+    JOIN "Appointments" a ON a."AppointmentId" = p."AppointmentId"
+    LEFT JOIN "Service" s ON s."ServiceId" = coalesce(p."ServiceId", a."ServiceId")
+    ORDER BY p."AppointmentId" DESC, p."Id"
+$$;
+
 -- == issue 6: users and clinicians ==
 
 -- == issue 7: appointments, book and browse ==
@@ -906,6 +1000,82 @@ $$;
 -- == issue 12: reports ==
 
 -- == issue 13: medicine ==
+
+-- Medicine bought in, one row a purchase (batch), with how much of it has been sold. No DbSet holds
+-- it: only the stock and availability functions read it.
+CREATE TABLE "MedicinePurchase" (
+    "Id" integer GENERATED BY DEFAULT AS IDENTITY,
+    "PurchaseNumber" text,
+    "PurchaseDate" timestamp without time zone,
+    "MedicineId" integer NOT NULL,
+    "MedicineDetail" text,
+    "PurchaseQty" integer NOT NULL,
+    "SaleQty" integer NOT NULL DEFAULT 0,
+    "SalePrice" numeric,
+    "MfgDate" timestamp without time zone,
+    "ExpiryDate" timestamp without time zone,
+    CONSTRAINT "PK_MedicinePurchase" PRIMARY KEY ("Id")
+);
+
+-- MedicineModel.GetAll: every medicine with its category and manufacturer (AllMedicine rows);
+-- favoriteStatus says whether it is among the favourite medicines.
+CREATE FUNCTION hth_GetAllMedicine()
+RETURNS TABLE("MedicineId" integer, "MedicineName" text, "Status" text, "ReOrderLevel" integer,
+    "GenericName" text, "MedicineCategoryId" integer, "CategoryName" text, "ManufacturerId" integer,
+    "ManufacturerName" text, "favoriteStatus" text)
+LANGUAGE sql AS $$
+    SELECT m."MedicineId", m."MedicineName", m."Status", m."ReOrderLevel",
+        m."GenericName", m."MedicineCategoryId", c."CategoryName", m."ManufacturerId",
+        f."ManufacturerName",
+        CASE WHEN EXISTS (SELECT 1 FROM "FavouriteMedicine" fm WHERE fm."MedicineId" = m."MedicineId")
+            THEN 'Yes' ELSE 'No' END
+    FROM "Medicine" m
+    LEFT JOIN "MedicineCategory" c ON c."MedicineCategoryId" = m."MedicineCategoryId"
+    LEFT JOIN "Manufacturer" f ON f."ManufacturerId" = m."ManufacturerId"
+    ORDER BY m."MedicineName"
+$$;
+
+-- MedicineModel.GetMedicineStock: one row a purchase (MedicineStock rows): bought, sold, left;
+-- IsExpired when past its expiry date; IsReorderLevel when the medicine's unexpired stock is at or
+-- below its reorder level. Dates as text (yyyy-mm-dd).
+CREATE FUNCTION hth_GetMedicineStockDetails()
+RETURNS TABLE("MedicineName" text, "MedicineDetail" text, "PurchaseQty" integer, "SaleQty" integer,
+    "BalanceQty" integer, "ExpiryDate" text, "ReOrderLevel" integer, "SalePrice" numeric,
+    "CategoryName" text, "ManufacturerName" text, "MfgDate" text, "IsExpired" text,
+    "IsReorderLevel" text, "PurchaseDate" text, "PurchaseNumber" text)
+LANGUAGE sql AS $$
+    SELECT m."MedicineName", p."MedicineDetail", p."PurchaseQty", p."SaleQty",
+        p."PurchaseQty" - p."SaleQty", to_char(p."ExpiryDate", 'YYYY-MM-DD'), m."ReOrderLevel", p."SalePrice",
+        c."CategoryName", f."ManufacturerName", to_char(p."MfgDate", 'YYYY-MM-DD'),
+        CASE WHEN p."ExpiryDate" < current_date THEN 'Yes' ELSE 'No' END,
+        CASE WHEN sum(CASE WHEN p."ExpiryDate" < current_date THEN 0 ELSE p."PurchaseQty" - p."SaleQty" END)
+            OVER (PARTITION BY p."MedicineId") <= m."ReOrderLevel" THEN 'Yes' ELSE 'No' END,
+        to_char(p."PurchaseDate", 'YYYY-MM-DD'), p."PurchaseNumber"
+    FROM "MedicinePurchase" p
+    JOIN "Medicine" m ON m."MedicineId" = p."MedicineId"
+    LEFT JOIN "MedicineCategory" c ON c."MedicineCategoryId" = m."MedicineCategoryId"
+    LEFT JOIN "Manufacturer" f ON f."ManufacturerId" = m."ManufacturerId"
+    ORDER BY m."MedicineName", p."PurchaseDate", p."Id"
+$$;
+
+-- MedicineModel.GetAllAvailableMedicine: the Active medicines with unexpired stock left, and how
+-- much (AvailableMedicine rows).
+CREATE FUNCTION hth_GetAllAvailableMedicine()
+RETURNS TABLE("MedicineId" integer, "MedicineName" text, "MedicineCategoryId" integer, "ManufacturerId" integer,
+    "ReOrderLevel" integer, "CategoryName" text, "ManufacturerName" text, "Quantity" integer, "Status" text)
+LANGUAGE sql AS $$
+    SELECT m."MedicineId", m."MedicineName", m."MedicineCategoryId", m."ManufacturerId",
+        m."ReOrderLevel", c."CategoryName", f."ManufacturerName", sum(p."PurchaseQty" - p."SaleQty")::integer, m."Status"
+    FROM "Medicine" m
+    JOIN "MedicinePurchase" p ON p."MedicineId" = m."MedicineId"
+        AND (p."ExpiryDate" IS NULL OR p."ExpiryDate" >= current_date)
+    LEFT JOIN "MedicineCategory" c ON c."MedicineCategoryId" = m."MedicineCategoryId"
+    LEFT JOIN "Manufacturer" f ON f."ManufacturerId" = m."ManufacturerId"
+    WHERE m."Status" = 'Active'
+    GROUP BY m."MedicineId", c."MedicineCategoryId", f."ManufacturerId"
+    HAVING sum(p."PurchaseQty" - p."SaleQty") > 0
+    ORDER BY m."MedicineName"
+$$;
 
 -- ===================== rows needed to start =====================
 
