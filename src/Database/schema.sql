@@ -889,6 +889,23 @@ $$;
 
 -- == issue 4: lab tests ==
 
+-- The Active lab tests of one lab (LabTestModel.GetAllFilteredLabTests), for a drop-down.
+CREATE FUNCTION hth_GetFilteredLabTests(p_labid integer)
+RETURNS TABLE("LabTestId" integer, "LabTestName" text, "Cost" numeric) LANGUAGE sql AS $$
+    SELECT l."LabTestId", l."LabTestName", l."Cost" FROM "LabTest" l
+    WHERE l."LabId" = p_labid AND l."Status" = 'Active'
+    ORDER BY l."LabTestName"
+$$;
+
+-- The lab tests a package holds (LabTestModel.GetLabTestsByPackageId): those its package lines name.
+CREATE FUNCTION hth_GetLabTestsByPackageId(p_packageid integer)
+RETURNS TABLE("LabTestId" integer, "LabTestName" text, "Cost" numeric) LANGUAGE sql AS $$
+    SELECT l."LabTestId", l."LabTestName", l."Cost" FROM "LabTest" l
+    WHERE EXISTS (SELECT 1 FROM "PackageServices" ps
+                  WHERE ps."PackageId" = p_packageid AND ps."ServiceName" = l."LabTestName")
+    ORDER BY l."LabTestName"
+$$;
+
 -- == issue 5: user groups and invoice summaries ==
 
 -- == issue 6: users and clinicians ==

@@ -306,6 +306,84 @@ namespace DORNEVIO.Models
             }
         }
 
+        /// <summary>
+        /// Every service, package and package line, with its portfolio's name (empty when it has
+        /// none), ordered as Portfolio/GetAll orders: by OrderBy, nulls last.
+        /// </summary>
+        public Ret GetAll(JwtStatus jwData)
+        {
+            try
+            {
+                var data = (from a in db.Service
+                            join b in db.Portfolio on a.PortfolioId equals b.PortfolioId into portfolios
+                            from b in portfolios.DefaultIfEmpty()
+                            orderby a.OrderBy == null, a.OrderBy, a.ServiceId
+                            select new
+                            {
+                                a.PortfolioId,
+                                a.ServiceId,
+                                a.ServiceName,
+                                a.ServiceTime,
+                                a.Description,
+                                a.VAT,
+                                a.Charge,
+                                a.Total,
+                                a.AddedBy,
+                                PortfolioName = b.PortfolioName ?? "",
+                                a.ArabicServiceName,
+                                a.Image,
+                                ArabicPortfolioName = b.ArabicPortfolioName ?? "",
+                                a.OrderBy,
+                                a.IsPackage,
+                                a.Visits,
+                                a.Type,
+                                a.UOM,
+                                a.UnifiedCode,
+                                a.ServiceTypeCode,
+                                a.SubServiceId,
+                                a.SubSpecialityId,
+                                a.ProviderId,
+                                a.CorporatePrice,
+                                a.NonCorporatePrice,
+                                a.CorporatePricePerVisit,
+                                a.NonCorporatePricePerVisit,
+                                a.Insurance,
+                                a.IntervalVisit,
+                                a.FinanceLevelRevenue,
+                                a.Status,
+                                a.ConsultationType,
+                            }).ToList();
+                return new Ret { status = true, message = FetchMessage(data, "Service"), data = data };
+            }
+            catch (Exception e)
+            {
+                Log.Information("GetAll Service at " + DateTime.Now.ToString() + " message " + e.Message);
+                return new Ret { status = false, message = NoDataMessage() };
+            }
+        }
+
+        /// <summary>
+        /// The code of a new service: its portfolio's code, its sub-service level's code and its
+        /// type, then its number among the services of that type in that portfolio and sub-service
+        /// level, e.g. "P3-S007-PACKAGE-002". Parts that are missing are left out; on any failure
+        /// the code is "0", as the other code generators give.
+        /// </summary>
+        public string GenerateServiceTypeCode(string type, int subServiceId, int portfolioId)
+        {
+            try
+            {
+                var portfolioCode = db.Portfolio.Where(x => x.PortfolioId == portfolioId).Select(x => x.PortfolioCode).FirstOrDefault();
+                var subServiceCode = db.SubServiceLevel.Where(x => x.SubServiceLevelId == subServiceId).Select(x => x.ServiceSubLevelCode).FirstOrDefault();
+                int count = db.Service.Count(x => x.Type == type && x.PortfolioId == portfolioId && (x.SubServiceId ?? 0) == subServiceId);
+                var parts = new[] { portfolioCode, subServiceCode, type?.Replace(" ", "").ToUpper(), (count + 1).ToString("D3") };
+                return string.Join("-", parts.Where(x => !string.IsNullOrEmpty(x)));
+            }
+            catch (Exception)
+            {
+                return "0";
+            }
+        }
+
         public Ret AddServiceImage(ProfilePhoto profilephoto)
         {
             try

@@ -121,6 +121,37 @@ namespace DORNEVIO.Models
                 return new Ret { status = false, message = NoDataMessage() };
             }
         }
+        /// <summary>
+        /// Every supply request, newest first, with the name of the user who asked for it.
+        /// </summary>
+        public Ret GetAll()
+        {
+            try
+            {
+                var data = (from a in db.SupplyRequest
+                            join b in db.Users
+                            on a.AddedBy equals b.UserId
+                            orderby a.SupplyRequestId descending
+                            select new
+                            {
+                                a.SupplyRequestId,
+                                a.ItemCode,
+                                a.Description,
+                                a.Quantity,
+                                a.Status,
+                                a.AddedBy,
+                                a.CreatedDate,
+                                a.ApprovedDate,
+                                a.ApprovedBy,
+                                RequestedBy = b.UserName
+                            }).ToList();
+                return new Ret { status = true, message = FetchMessage(data, "Supply Request"), data = data };
+            }
+            catch
+            {
+                return new Ret { status = false, message = NoDataMessage() };
+            }
+        }
         public Ret UpdateStatus(int Id, string Status, JwtStatus jwData)
         {
             try
