@@ -898,6 +898,100 @@ $$;
 -- == issue 8: appointments, service-booking flow ==
 
 -- == issue 9: appointments, allocate, track, cancel ==
+-- AppointmentModel.GetPhysicianSlots: the clinician's booked slots on one day, i.e. the appointments
+-- linked to them through AppointmentResources that start that day and are not cancelled (PhysicianSlots).
+CREATE FUNCTION hth_GetPhysicianSlots(p_physicianid integer, p_date text)
+RETURNS TABLE("AppointmentId" integer, "PhysicianId" integer, "StartTime" text, "EndTime" text, "Status" text)
+LANGUAGE sql AS $$
+    SELECT a."AppointmentId", p_physicianid, a."StartTime", a."EndTime", a."Status"
+    FROM "Appointments" a
+    WHERE EXISTS (SELECT 1 FROM "AppointmentResources" r
+                  WHERE r."AppointmentId" = a."AppointmentId" AND r."ClinicianId" = p_physicianid)
+      AND a."Status" IS DISTINCT FROM 'Cancelled'
+      AND a."StartTime"::timestamp::date = p_date::date
+    ORDER BY a."StartTime"::timestamp
+$$;
+
+-- AppointmentModel.GetAvlPhysiciansBetweenGivenSlots: the Active clinicians (Users with ClinicianDetails,
+-- drivers, SpecialityId 8, left out) with no appointment that is not cancelled overlapping the period
+-- [StartTime, EndTime) and no OnVacation row whose days (FromDate to ToDate, both whole) overlap it.
+-- Periods that only touch do not overlap.
+CREATE FUNCTION hth_GetAvlPhysiciansBetweenGivenSlotsNew(p_starttime text, p_endtime text)
+RETURNS TABLE("UserId" integer, "UserName" text, "Email" text, "Mobile" text, "DOB" text, "RoleId" integer,
+    "AddedBy" integer, "Status" text, "TermsCondStatus" text, "CredStatus" integer, "Image" text, "Gender" text,
+    "IsPasswordChange" boolean, "SpecialityId" integer, "ClinicianId" text)
+LANGUAGE sql AS $$
+    SELECT u."UserId", u."UserName", u."Email", u."Mobile", u."DOB", u."RoleId",
+        u."AddedBy", u."Status", u."TermsCondStatus", u."CredStatus", u."Image", u."Gender",
+        u."IsPasswordChange", c."SpecialityId", c."ClinicianId"
+    FROM "Users" u
+    JOIN "ClinicianDetails" c ON c."UserId" = u."UserId"
+    WHERE u."Status" = 'Active' AND c."SpecialityId" IS DISTINCT FROM 8
+      AND NOT EXISTS (SELECT 1 FROM "AppointmentResources" r
+                      JOIN "Appointments" a ON a."AppointmentId" = r."AppointmentId"
+                      WHERE r."ClinicianId" = u."UserId" AND a."Status" IS DISTINCT FROM 'Cancelled'
+                        AND a."StartTime"::timestamp < p_endtime::timestamp
+                        AND a."EndTime"::timestamp > p_starttime::timestamp)
+      AND NOT EXISTS (SELECT 1 FROM "ClinicianVacation" v
+                      WHERE v."UserId" = u."UserId" AND v.status = 'OnVacation'
+                        AND v."FromDate"::date < p_endtime::timestamp
+                        AND v."ToDate"::date + 1 > p_starttime::timestamp)
+    ORDER BY u."UserName"
+$$;
+
+-- AppointmentModel.GetAvlDriversBetweenGivenSlots: the same for drivers (Active Users with ClinicianDetails
+-- SpecialityId 8; Appointments.DriverId holds their UserId), with the licence of their latest Driver row.
+CREATE FUNCTION hth_GetAvlDriversBetweenGivenSlotsNew(p_starttime text, p_endtime text)
+RETURNS TABLE("UserId" integer, "UserName" text, "Mobile" text, "DrivingLicenceNumber" text, "LiecenceType" text,
+    "ValidityDate" text, "Status" text, "AmbulanceId" integer)
+LANGUAGE sql AS $$
+    SELECT u."UserId", u."UserName", u."Mobile", d."LicenceId", d."LicenceType",
+        to_char(d."ExpiryDate", 'YYYY-MM-DD'), u."Status", d."AmbulanceId"
+    FROM "Users" u
+    LEFT JOIN LATERAL (SELECT x."LicenceId", x."LicenceType", x."ExpiryDate", x."AmbulanceId" FROM "Driver" x
+                       WHERE x."UserId" = u."UserId" ORDER BY x."DriverId" DESC LIMIT 1) d ON true
+    WHERE u."Status" = 'Active'
+      AND EXISTS (SELECT 1 FROM "ClinicianDetails" c WHERE c."UserId" = u."UserId" AND c."SpecialityId" = 8)
+      AND NOT EXISTS (SELECT 1 FROM "Appointments" a
+                      WHERE a."DriverId" = u."UserId" AND a."Status" IS DISTINCT FROM 'Cancelled'
+                        AND a."StartTime"::timestamp < p_endtime::timestamp
+                        AND a."EndTime"::timestamp > p_starttime::timestamp)
+      AND NOT EXISTS (SELECT 1 FROM "ClinicianVacation" v
+                      WHERE v."UserId" = u."UserId" AND v.status = 'OnVacation'
+                        AND v."FromDate"::date < p_endtime::timestamp
+                        AND v."ToDate"::date + 1 > p_starttime::timestamp)
+    ORDER BY u."UserName"
+$$;
+
+-- AppointmentModel.CancelAppointments: cancels the appointment with the reason; the row's new Status (CommoneRes).
+CREATE FUNCTION hth_CancelAppointments(p_appointmentid integer, p_cancelationreason text)
+RETURNS TABLE("Status" text)
+LANGUAGE sql AS $$
+    UPDATE "Appointments" a SET "Status" = 'Cancelled', "CancelationReason" = p_cancelationreason,
+        "UpdatedDate" = LOCALTIMESTAMP
+    WHERE a."AppointmentId" = p_appointmentid
+    RETURNING a."Status"
+$$;
+
+-- AppointmentModel.AppointmentCancel: the same from JSON {"AppointmentId": .., "CancelationReason": ".."};
+-- one row: status (whether an appointment was cancelled) and Message.
+CREATE FUNCTION PKG_SAVE_APPOINTMENT_CANCEL_REASON(p_jsonstring text)
+RETURNS TABLE(status boolean, "Message" text)
+LANGUAGE plpgsql AS $$
+DECLARE
+    j json := p_jsonstring::json;
+BEGIN
+    UPDATE "Appointments" a SET "Status" = 'Cancelled', "CancelationReason" = j->>'CancelationReason',
+        "UpdatedDate" = LOCALTIMESTAMP
+    WHERE a."AppointmentId" = (j->>'AppointmentId')::integer;
+    IF FOUND THEN
+        RETURN QUERY SELECT true, 'Appointment cancelled successfully.'::text;
+    ELSE
+        RETURN QUERY SELECT false, 'No appointment found to cancel.'::text;
+    END IF;
+END
+$$;
+
 
 -- == issue 10: appointments, clinical data ==
 

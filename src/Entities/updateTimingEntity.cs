@@ -6,6 +6,7 @@ namespace DORNEVIO.Entities
         public int ClinicianId { get; set; }
         public string? startTime { get; set; }
         public string? endTime { get; set; }
+        public string? InTime { get; set; }
         public string? OutTime { get; set; }
         public string? Status { get; set; }
     }

@@ -33,12 +33,6 @@ namespace DORNEVIO.Models
         public Ret GetProviderScheduledServices(JwtStatus jwData) => throw new NotImplementedException();
 
         // == issue 9: allocate, track, cancel, reschedule ==
-        public Ret AddAppointmentResources(AppointmentResourceInfo entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret UpdateTiming(updateTimingEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret UpdateInOutTiming(updateTimingEntity entity) => throw new NotImplementedException();
-        public Ret UpdateDriverInOutTiming(updateTimingEntity entity) => throw new NotImplementedException();
-        public Ret UpdateStartArrivalTime(JsonEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret SchedulaAppointmentreason(ScheduleReason entity) => throw new NotImplementedException();
 
         // == issue 10: clinical data ==
         public Ret SaveAppointmentPrescription(AppointmentPrescriptionEntity entity, JwtStatus jwData) => throw new NotImplementedException();

@@ -293,7 +293,7 @@ namespace DORNEVIO.Models
                                                 .Join(db.Portfolio, c => c.a.PortfolioId, d => d.PortfolioId, (c, d) => new { c.a.UserId, c.a.PortfolioId, d.PortfolioName, d.PortfolioCode })
                                                 .ToList();
 
-                var vacationData = db.ClinicianVacation.Join(db.Users, c => c.UserId, d => d.UserId, (c, d) => new { c.UserId, c.FromDate, ToDate = c.ToDate.ToString() != "0001-01-01" ? c.ToDate.ToString("yyyy-MM-dd") : "", c.status }).ToList();
+                var vacationData = db.ClinicianVacation.Join(db.Users, c => c.UserId, d => d.UserId, (c, d) => new { c.UserId, c.FromDate, ToDate = c.ToDate.ToString("yyyy-MM-dd") != "0001-01-01" ? c.ToDate.ToString("yyyy-MM-dd") : "", c.status }).ToList();
 
                 return new Ret { status = true, message = FetchMessage(data, "Physician Slots"), data = new { data, portofioData, vacationData } };
             }
