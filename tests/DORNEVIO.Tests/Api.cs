@@ -27,7 +27,7 @@ namespace DORNEVIO.Tests
         /// <summary>POSTs the body as JSON to api/ROUTE with the token (admin user 1 unless told) and reads the reply.</summary>
         public JsonElement Post(string route, object body = null, string token = "admin")
         {
-            var request = new HttpRequestMessage(HttpMethod.Post, "api/" + route) { Content = JsonContent.Create(body ?? new { }) };
+            var request = new HttpRequestMessage(HttpMethod.Post, "api/" + route) { Content = JsonContent.Create(body ?? new { }, options: new JsonSerializerOptions()) };
             if (token != null) request.Headers.TryAddWithoutValidation("Authorization", "Bearer " + (token == "admin" ? Token(1) : token));
             var response = CreateClient().SendAsync(request).Result;
             return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
