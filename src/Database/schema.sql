@@ -892,6 +892,26 @@ $$;
 -- == issue 5: user groups and invoice summaries ==
 
 -- == issue 6: users and clinicians ==
+-- Vacation or inactive period of a clinician (UserModel.CheckStatus): ISEXISTS is true when the
+-- clinician has appointments that are not cancelled in the period, so the period is refused. The
+-- JSON is a ClinicianVacation; a ToDate of 0001-01-01 leaves the period open-ended. A period that
+-- makes the clinician Active again is never refused.
+CREATE FUNCTION PKG_CHECK_ONLINE_VACATION(JsonString text) RETURNS TABLE("ISEXISTS" boolean) LANGUAGE sql AS $$
+    SELECT EXISTS (
+        SELECT 1
+        FROM "Appointments" a
+        JOIN "AppointmentResources" r ON r."AppointmentId" = a."AppointmentId"
+        CROSS JOIN (SELECT (JsonString::jsonb->>'UserId')::integer AS uid,
+                           (JsonString::jsonb->>'FromDate')::timestamp::date AS fromdate,
+                           (JsonString::jsonb->>'ToDate')::timestamp::date AS todate,
+                           JsonString::jsonb->>'status' AS status) v
+        WHERE r."ClinicianId" = v.uid
+          AND v.status IN ('OnVacation', 'Inactive')
+          AND COALESCE(a."Status", '') <> 'Cancelled'
+          AND a."StartTime"::timestamp::date >= v.fromdate
+          AND (v.todate = '0001-01-01'::date OR a."StartTime"::timestamp::date <= v.todate)
+    )
+$$;
 
 -- == issue 7: appointments, book and browse ==
 

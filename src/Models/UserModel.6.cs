@@ -20,7 +20,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                dynamic logData = JsonConvert.DeserializeObject<List<dynamic>>(Log);
+                dynamic logData = IsStatus ? null : JsonConvert.DeserializeObject<List<dynamic>>(Log);
                 #region Prepare login
                 ClinicianAuditLog _entity = new ClinicianAuditLog();
 
