@@ -128,6 +128,7 @@ CREATE TABLE "Appointments" (
     "ServiceId" integer,
     "PortfolioId" integer,
     "PackageId" integer,
+    "BookingId" integer,
     "Type" text,
     "StartTime" text,
     "EndTime" text,

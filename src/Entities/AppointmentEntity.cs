@@ -10,6 +10,11 @@ namespace DORNEVIO.Entities
         public int? ServiceId { get; set; }
         public int? PortfolioId { get; set; }
         public int? PackageId { get; set; }
+        /// <summary>
+        /// The services booked together by SaveNewAppointments are one Appointments row each, and
+        /// all share this id: the AppointmentId of the first of them. Null for other bookings.
+        /// </summary>
+        public int? BookingId { get; set; }
         public string? Type { get; set; }
         public string? StartTime { get; set; }
         public string? EndTime { get; set; }

@@ -21,16 +21,6 @@ namespace DORNEVIO.Models
         public string FetchEmailMobile(int id) => throw new NotImplementedException();
 
         // == issue 8: service-booking flow and calendars ==
-        public Ret SaveNewAppointments(JsonEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret SaveScheduleServices(JsonEntity entity, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret NewGetAll(JwtStatus jwData) => throw new NotImplementedException();
-        public Ret NewGetById(int id) => throw new NotImplementedException();
-        public Ret GetAppointmentServiceById(int id) => throw new NotImplementedException();
-        public Ret GetConfirmedServices(int id, JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetCancelledServices(JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetScheduledServices(JwtStatus jwData) => throw new NotImplementedException();
-        public Ret GetMobileScheduledServices(int id) => throw new NotImplementedException();
-        public Ret GetProviderScheduledServices(JwtStatus jwData) => throw new NotImplementedException();
 
         // == issue 9: allocate, track, cancel, reschedule ==
         public Ret AddAppointmentResources(AppointmentResourceInfo entity, JwtStatus jwData) => throw new NotImplementedException();
