@@ -12,6 +12,9 @@ namespace DORNEVIO.Models
 {
     public partial class AppointmentModel : MasterModel
     {
+        // JsonString is read as the controllers read their bodies: property names in any case.
+        private static readonly JsonSerializerOptions jsonStringOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web);
+
         /// <summary>
         /// Books an appointment with its services. JsonString: {PatientId, Address, Lat, Lng, PreferredGender,
         /// TeleConsultation, Comments, PaymentType, Services: [{ServiceId, PreferredDate, PreferredTime}]}.
@@ -21,8 +24,9 @@ namespace DORNEVIO.Models
         public Ret SaveNewAppointments(JsonEntity entity, JwtStatus jwData)
         {
             string json = JsonSerializer.Serialize(entity.JsonString);
-            AppointmentEntity booking = JsonSerializer.Deserialize<AppointmentEntity>(json);
-            List<AppointmentEntity> services = JsonNode.Parse(json)["Services"].Deserialize<List<AppointmentEntity>>();
+            AppointmentEntity booking = JsonSerializer.Deserialize<AppointmentEntity>(json, jsonStringOptions);
+            List<AppointmentEntity> services = JsonNode.Parse(json, new JsonNodeOptions { PropertyNameCaseInsensitive = true })["Services"]
+                .Deserialize<List<AppointmentEntity>>(jsonStringOptions);
             try
             {
                 List<AppointmentEntity> rows = new List<AppointmentEntity>();
@@ -69,7 +73,7 @@ namespace DORNEVIO.Models
         /// </summary>
         public Ret SaveScheduleServices(JsonEntity entity, JwtStatus jwData)
         {
-            List<AllAppointmentInfo> items = JsonSerializer.Deserialize<List<AllAppointmentInfo>>(JsonSerializer.Serialize(entity.JsonString));
+            List<AllAppointmentInfo> items = JsonSerializer.Deserialize<List<AllAppointmentInfo>>(JsonSerializer.Serialize(entity.JsonString), jsonStringOptions);
             try
             {
                 foreach (AllAppointmentInfo item in items)
@@ -128,17 +132,22 @@ namespace DORNEVIO.Models
         // Calendars: the services with a start time that are not cancelled.
         public Ret GetScheduledServices(JwtStatus jwData)
         {
-            return ServiceList(AppointmentsSeenBy(jwData).Where(x => x.StartTime != null && x.Status != "Cancelled"));
+            return ServiceList(Scheduled(AppointmentsSeenBy(jwData)));
         }
 
         public Ret GetMobileScheduledServices(int id)
         {
-            return ServiceList(db.Appointments.Where(x => x.PatientId == id && x.StartTime != null && x.Status != "Cancelled"));
+            return ServiceList(Scheduled(db.Appointments.Where(x => x.PatientId == id)));
         }
 
         public Ret GetProviderScheduledServices(JwtStatus jwData)
         {
-            return ServiceList(db.Appointments.Where(x => x.StartTime != null && x.Status != "Cancelled"), jwData.UserId);
+            return ServiceList(Scheduled(db.Appointments), jwData.UserId);
+        }
+
+        private static IQueryable<AppointmentEntity> Scheduled(IQueryable<AppointmentEntity> appointments)
+        {
+            return appointments.Where(x => x.StartTime != null && x.Status != "Cancelled");
         }
 
         // The appointments the token's user may see: a patient (RoleId 5) only their own, other roles all.
