@@ -888,8 +888,6 @@ CREATE FUNCTION hth_GetConfigValues() RETURNS SETOF "Configs" LANGUAGE sql AS $$
     SELECT * FROM "Configs"
 $$;
 
--- == issue 4: lab tests ==
-
 -- The Active lab tests of one lab (LabTestModel.GetAllFilteredLabTests), for a drop-down.
 CREATE FUNCTION hth_GetFilteredLabTests(p_labid integer)
 RETURNS TABLE("LabTestId" integer, "LabTestName" text, "Cost" numeric) LANGUAGE sql AS $$
@@ -906,8 +904,6 @@ RETURNS TABLE("LabTestId" integer, "LabTestName" text, "Cost" numeric) LANGUAGE 
                   WHERE ps."PackageId" = p_packageid AND ps."ServiceName" = l."LabTestName")
     ORDER BY l."LabTestName"
 $$;
-
--- == issue 5: user groups and invoice summaries ==
 
 -- UserGroups/GetAll: every user group.
 CREATE FUNCTION hth_GetAllUserGroups() RETURNS SETOF "UserGroups" LANGUAGE sql AS $$
@@ -967,34 +963,35 @@ LANGUAGE sql AS $$
     ORDER BY u."UserId"
 $$;
 
--- GetInvoiceSummary (UserGroups/ and Report/): one row per appointment that has a payment, with its
--- service and the totals of its payments.
+-- GetInvoiceSummary (UserGroups/ and Report/): one row per invoiced appointment (InvoiceNumber set), with
+-- its service and the totals of its payments (0 when it has none).
 CREATE FUNCTION hth_GetInvoiceSummary()
 RETURNS TABLE("AppointmentId" integer, "InvoiceNumber" text, "InvoiceDate" timestamp, "PatientId" integer,
     "PatientName" text, "ServiceId" integer, "ServiceName" text, "AppointmentCost" numeric,
     "TotalAppointmentCost" numeric, "PaidAmount" numeric, "PaymentStatus" text, "PaymentType" text,
     "Status" text, "Amount" numeric, "PaymentAmount" numeric)
 LANGUAGE sql AS $$
-    SELECT a."AppointmentId", coalesce(a."InvoiceNumber", max(p."InvoiceNumber")), a."InvoiceDate", a."PatientId",
+    SELECT a."AppointmentId", a."InvoiceNumber", a."InvoiceDate", a."PatientId",
         u."UserName", a."ServiceId", s."ServiceName", a."AppointmentCost",
         a."TotalAppointmentCost", a."PaidAmount", a."PaymentStatus", a."PaymentType",
-        a."Status", sum(p."Amount"), sum(p."PaymentAmount")
+        a."Status", coalesce(sum(p."Amount"), 0), coalesce(sum(p."PaymentAmount"), 0)
     FROM "Appointments" a
-    JOIN "AppointmentPayment" p ON p."AppointmentId" = a."AppointmentId"
+    LEFT JOIN "AppointmentPayment" p ON p."AppointmentId" = a."AppointmentId"
     LEFT JOIN "Service" s ON s."ServiceId" = a."ServiceId"
     LEFT JOIN "Users" u ON u."UserId" = a."PatientId"
+    WHERE a."InvoiceNumber" IS NOT NULL
     GROUP BY a."AppointmentId", s."ServiceId", u."UserId"
     ORDER BY a."AppointmentId" DESC
 $$;
 
--- GetInvoiceService (UserGroups/ and Report/): the payments of appointments, each with its service
--- (the payment's, else the appointment's).
+-- GetInvoiceService (UserGroups/ and Report/): the payments of appointments, each with the appointment's
+-- invoice number and its service (the payment's, else the appointment's).
 CREATE FUNCTION hth_GetInvoiceService()
 RETURNS TABLE("Id" integer, "AppointmentId" integer, "InvoiceNumber" text, "ServiceId" integer,
     "ServiceName" text, "ArabicServiceName" text, "Charge" numeric, "VAT" numeric, "Total" numeric,
     "Amount" numeric, "PaymentAmount" numeric, "Date" timestamp, "Type" text, "Status" text)
 LANGUAGE sql AS $$
-    SELECT p."Id", p."AppointmentId", p."InvoiceNumber", s."ServiceId",
+    SELECT p."Id", p."AppointmentId", a."InvoiceNumber", s."ServiceId",
         s."ServiceName", s."ArabicServiceName", s."Charge", s."VAT", s."Total",
         p."Amount", p."PaymentAmount", p."Date", p."Type", p."Status"
     FROM "AppointmentPayment" p
@@ -1003,7 +1000,6 @@ LANGUAGE sql AS $$
     ORDER BY p."AppointmentId" DESC, p."Id"
 $$;
 
--- == issue 6: users and clinicians ==
 -- Vacation or inactive period of a clinician (UserModel.CheckStatus): ISEXISTS is true when the
 -- clinician has appointments that are not cancelled in the period, so the period is refused. The
 -- JSON is a ClinicianVacation; a ToDate of 0001-01-01 leaves the period open-ended. A period that
@@ -1025,7 +1021,6 @@ CREATE FUNCTION PKG_CHECK_ONLINE_VACATION(JsonString text) RETURNS TABLE("ISEXIS
     )
 $$;
 
--- == issue 7: appointments, book and browse ==
 -- AppointmentModel.GetAll / GetById: the appointments a role sees, one row each (AllAppointmentInfo).
 -- Staff (RoleId 1 admin, 2 portfolio lead, 3 coordinator) see all, a provider (4) those assigned
 -- to them through AppointmentResources, a patient (5) their own; any other role none.
@@ -1148,9 +1143,6 @@ LANGUAGE sql AS $$
     ORDER BY COALESCE(NULLIF(a."StartTime", ''), a."PreferredTime"), a."AppointmentId"
 $$;
 
--- == issue 8: appointments, service-booking flow ==
-
--- == issue 9: appointments, allocate, track, cancel ==
 -- AppointmentModel.GetPhysicianSlots: the clinician's booked slots on one day, i.e. the appointments
 -- linked to them through AppointmentResources that start that day and are not cancelled (PhysicianSlots).
 CREATE FUNCTION hth_GetPhysicianSlots(p_physicianid integer, p_date text)
@@ -1165,9 +1157,10 @@ LANGUAGE sql AS $$
     ORDER BY a."StartTime"::timestamp
 $$;
 
--- AppointmentModel.GetAvlPhysiciansBetweenGivenSlots: the Active clinicians (Users with ClinicianDetails,
--- drivers, SpecialityId 8, left out) with no appointment that is not cancelled overlapping the period
--- [StartTime, EndTime) and no OnVacation row whose days (FromDate to ToDate, both whole) overlap it.
+-- AppointmentModel.GetAvlPhysiciansBetweenGivenSlots: the Active clinicians (Users of RoleId 4 with
+-- ClinicianDetails, drivers, SpecialityId 8, left out) with no appointment that is not cancelled
+-- overlapping the period [StartTime, EndTime) and no OnVacation row whose days (FromDate to ToDate,
+-- both whole) overlap it.
 -- Periods that only touch do not overlap.
 CREATE FUNCTION hth_GetAvlPhysiciansBetweenGivenSlotsNew(p_starttime text, p_endtime text)
 RETURNS TABLE("UserId" integer, "UserName" text, "Email" text, "Mobile" text, "DOB" text, "RoleId" integer,
@@ -1179,7 +1172,7 @@ LANGUAGE sql AS $$
         u."IsPasswordChange", c."SpecialityId", c."ClinicianId"
     FROM "Users" u
     JOIN "ClinicianDetails" c ON c."UserId" = u."UserId"
-    WHERE u."Status" = 'Active' AND c."SpecialityId" IS DISTINCT FROM 8
+    WHERE u."Status" = 'Active' AND u."RoleId" = 4 AND c."SpecialityId" IS DISTINCT FROM 8
       AND NOT EXISTS (SELECT 1 FROM "AppointmentResources" r
                       JOIN "Appointments" a ON a."AppointmentId" = r."AppointmentId"
                       WHERE r."ClinicianId" = u."UserId" AND a."Status" IS DISTINCT FROM 'Cancelled'
@@ -1245,10 +1238,6 @@ BEGIN
 END
 $$;
 
-
--- == issue 10: appointments, clinical data ==
-
--- == issue 11: payments, dashboard, revenue ==
 -- The dashboard counts (AppointmentModel.Dashboard) of the appointments created from FromDate to
 -- ToDate (whole days, both included), of one portfolio or of all when portfolioId is 0.
 CREATE FUNCTION hth_AppointmentDashboard(UserId integer, FromDate text, ToDate text, portfolioId integer)
@@ -1265,10 +1254,6 @@ LANGUAGE sql AS $$
     WHERE a."CreatedDate" >= FromDate::date AND a."CreatedDate" < ToDate::date + 1
       AND (portfolioId = 0 OR a."PortfolioId" = portfolioId)
 $$;
-
--- == issue 12: reports ==
-
--- == issue 13: medicine ==
 
 -- Medicine bought in, one row a purchase (batch), with how much of it has been sold. No DbSet holds
 -- it: only the stock and availability functions read it.

@@ -78,16 +78,6 @@ namespace DORNEVIO.Helpers
             return Encoding.UTF8.GetString(aes.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length));
         }
 
-        public static string Base64Encode(string text)
-        {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
-        }
-
-        public static string Base64Decode(string text)
-        {
-            return Encoding.UTF8.GetString(Convert.FromBase64String(text));
-        }
-
         /// <summary>
         /// The rows of the first table, each as column name and value.
         /// </summary>

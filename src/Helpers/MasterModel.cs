@@ -84,11 +84,6 @@ namespace DORNEVIO.Helpers
             return what + " loaded successfully";
         }
 
-        public string MailSentMessage()
-        {
-            return "Mail sent successfully";
-        }
-
         /// <summary>
         /// Writes one unread Notifications row for the user.
         /// </summary>

@@ -100,7 +100,7 @@ namespace DORNEVIO.Models
                 PatientId = appointment.PatientId,
                 PatientName = patient?.UserName,
                 PatientMRN = details?.PatientMRN,
-                Mobile = patient?.Mobile,
+                Mobile = string.IsNullOrEmpty(patient?.Mobile) ? patient?.Mobile : CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(patient.Mobile)),
                 StartTime = appointment.StartTime,
                 EndTime = appointment.EndTime,
                 Status = appointment.Status,

@@ -190,7 +190,7 @@ namespace DORNEVIO.Models
                         Directory.CreateDirectory(Path.GetFullPath("Uploads/Whatsapp/"));
                     }
                     filename = Path.GetFileNameWithoutExtension(profilephoto.Document.FileName.ToString());
-                    string path = Path.GetFullPath("Uploads\\Whatsapp\\" + filename + ext).Replace("~\\", "");
+                    string path = Path.GetFullPath("Uploads/Whatsapp/" + filename + ext).Replace("~\\", "");
                     picOutPath = Path.GetFullPath("Uploads/Whatsapp/").Replace("~\\", "");
                     bool st = log.upload(profilephoto.Document, path, false);
                 }

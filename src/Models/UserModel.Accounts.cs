@@ -95,6 +95,11 @@ namespace DORNEVIO.Models
                     return new Ret { status = false, message = "User already exist with this mobile." };
                 }
 
+                // The MRN as the patient forms make it: three letters of the name, the month of birth and a random number.
+                string nameExtract = entity.UserName.Length >= 3 ? entity.UserName.Substring(0, 3) : entity.UserName;
+                DateTime dob = !string.IsNullOrEmpty(entity.DOB) ? DateTime.Parse(entity.DOB) : DateTime.MinValue;
+                string patientMRN = nameExtract.Replace(" ", "").ToUpper() + dob.ToString("yyyyMM") + new Random().Next(100, 1000).ToString();
+
                 UserEntity user = new UserEntity
                 {
                     UserName = entity.UserName,
@@ -112,11 +117,6 @@ namespace DORNEVIO.Models
                 };
                 db.Users.Add(user);
                 db.SaveChanges();
-
-                // The MRN as the patient forms make it: three letters of the name, the month of birth and a random number.
-                string nameExtract = entity.UserName.Length >= 3 ? entity.UserName.Substring(0, 3) : entity.UserName;
-                DateTime dob = !string.IsNullOrEmpty(entity.DOB) ? DateTime.Parse(entity.DOB) : DateTime.MinValue;
-                string patientMRN = nameExtract.Replace(" ", "").ToUpper() + dob.ToString("yyyyMM") + new Random().Next(100, 1000).ToString();
 
                 user.AddedBy = user.UserId;
                 db.PatientDetails.Add(new PatientDetails

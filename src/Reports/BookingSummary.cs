@@ -1,6 +1,7 @@
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using DORNEVIO.Entities;
+using DORNEVIO.Helpers;
 
 namespace DORNEVIO.Reports
 {
@@ -38,7 +39,8 @@ namespace DORNEVIO.Reports
                               select b.UserName).ToList();
 
             lines.Add("Appointment: " + appointment.AppointmentId + "    Status: " + appointment.Status);
-            lines.Add("Patient: " + patient?.UserName + "    MRN: " + details?.PatientMRN + "    Mobile: " + patient?.Mobile);
+            string mobile = string.IsNullOrEmpty(patient?.Mobile) ? "" : CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(patient.Mobile));
+            lines.Add("Patient: " + patient?.UserName + "    MRN: " + details?.PatientMRN + "    Mobile: " + mobile);
             lines.Add("Address: " + appointment.Address);
             lines.Add("Preferred: " + appointment.PreferredDate + " " + appointment.PreferredTime);
             lines.Add("Scheduled: " + appointment.StartTime + " - " + appointment.EndTime);

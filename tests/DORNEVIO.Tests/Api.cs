@@ -5,6 +5,7 @@ using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Text;
 using System.Text.Json;
+using DORNEVIO.Entities;
 using DORNEVIO.Helpers;
 
 namespace DORNEVIO.Tests
@@ -50,6 +51,19 @@ namespace DORNEVIO.Tests
 
         /// <summary>A name no other test or run has used.</summary>
         public static string Unique(string prefix) => prefix + "-" + Guid.NewGuid().ToString("N")[..8];
+
+        /// <summary>Saves a row straight into the database, for setup that other tests cover through the routes.</summary>
+        public static T Insert<T>(T row) where T : class
+        {
+            using var db = new DornevioDbContext();
+            db.Add(row);
+            db.SaveChanges();
+            return row;
+        }
+
+        /// <summary>A user of the role saved straight into the database, the email encrypted as Users keeps it.</summary>
+        public static UserEntity NewUser(int roleId, string status = "Active", string email = null) =>
+            Insert(new UserEntity { UserName = Unique("user"), Email = email == null ? null : CommonLogic.Encrypt(email), RoleId = roleId, Status = status, AddedBy = 1, CreatedDate = DateTime.Now });
     }
 
     [CollectionDefinition("api")]

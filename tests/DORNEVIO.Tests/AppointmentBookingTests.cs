@@ -4,21 +4,12 @@ using DORNEVIO.Helpers;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J36 (book an appointment, a package) and J38 (browse appointments).</summary>
+    /// <summary>Booking an appointment or a package, and browsing appointments.</summary>
     [Collection("api")]
     public class AppointmentBookingTests
     {
         private readonly Api api;
         public AppointmentBookingTests(Api api) => this.api = api;
-
-        private static int AddUser(int roleId, string email = null)
-        {
-            using var db = new DornevioDbContext();
-            var user = new UserEntity { UserName = Api.Unique("user"), Email = email == null ? null : CommonLogic.Encrypt(email), RoleId = roleId, Status = "Active", AddedBy = 1, CreatedDate = DateTime.Now };
-            db.Users.Add(user);
-            db.SaveChanges();
-            return user.UserId;
-        }
 
         private static void Assign(int appointmentId, int clinicianId)
         {
@@ -45,7 +36,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void BookAnAppointmentAndReadItBack()
         {
-            var patient = AddUser(5);
+            var patient = Api.NewUser(5).UserId;
             var id = Book(patient, new { Address = "Street 1", AppointmentCost = 150m });
 
             var info = api.Post("Appointment/GetById", new { Id = id }, null).Data();
@@ -58,8 +49,8 @@ namespace DORNEVIO.Tests
         [Fact]
         public void ChangingABookingKeepsItsCreatorAndUnknownOnesFail()
         {
-            var patient = AddUser(5);
-            var clinician = AddUser(4);
+            var patient = Api.NewUser(5).UserId;
+            var clinician = Api.NewUser(4).UserId;
             var id = Book(patient, new { PreferredDate = "2030-01-05" }, Api.Token(clinician));
             var created = api.Post("Appointment/GetById", new { Id = id }).Data().Str("CreatedDate");
 
@@ -78,7 +69,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void BookingAPackageBooksEachVisitOfEachService()
         {
-            var patient = AddUser(5);
+            var patient = Api.NewUser(5).UserId;
             int package, physio, dressing, empty;
             using (var db = new DornevioDbContext())
             {
@@ -112,7 +103,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void BrowseAppointmentsByIdByKeyAndToday()
         {
-            var patient = AddUser(5, "patient@example.com");
+            var patient = Api.NewUser(5, email: "patient@example.com").UserId;
             var today = Book(patient, new { StartTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm") });
             var later = Book(patient, new { PreferredDate = "2030-01-05" });
             using (var db = new DornevioDbContext())
@@ -155,10 +146,10 @@ namespace DORNEVIO.Tests
         [Fact]
         public void ListsFollowTheRole()
         {
-            var patient = AddUser(5);
-            var otherPatient = AddUser(5);
-            var clinician = AddUser(4);
-            var colleague = AddUser(4);
+            var patient = Api.NewUser(5).UserId;
+            var otherPatient = Api.NewUser(5).UserId;
+            var clinician = Api.NewUser(4).UserId;
+            var colleague = Api.NewUser(4).UserId;
             var assigned = Book(patient);
             var unassigned = Book(patient);
             var others = Book(otherPatient);

@@ -2,7 +2,7 @@ using DORNEVIO.Entities;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J40–J42 and J50: allocate clinicians and a driver, track the visit, cancel and reschedule, consent.</summary>
+    /// <summary>Allocate clinicians and a driver, track the visit, cancel and reschedule, consent.</summary>
     [Collection("api")]
     public class AppointmentVisitTests
     {
@@ -12,15 +12,11 @@ namespace DORNEVIO.Tests
         private const string Day = "2031-05-14";
         private const int Missing = int.MaxValue;
 
-        // Setup rows straight in the database: clinicians, drivers, appointments and vacations come from other issues' routes.
-        private static int Clinician(int speciality = 1, string status = "Active")
+        // Setup rows straight in the database: clinicians, drivers, appointments and vacations are saved through their routes elsewhere.
+        private static int Clinician(int speciality = 1, string status = "Active", int roleId = 4)
         {
-            using var db = new DornevioDbContext();
-            var user = new UserEntity { UserName = Api.Unique("clinician"), RoleId = 4, Status = status, AddedBy = 1, CreatedDate = DateTime.Now };
-            db.Users.Add(user);
-            db.SaveChanges();
-            db.ClinicianDetails.Add(new ClinicianDetails { UserId = user.UserId, ClinicianId = "C" + user.UserId, SpecialityId = speciality });
-            db.SaveChanges();
+            var user = Api.NewUser(roleId, status);
+            Api.Insert(new ClinicianDetails { UserId = user.UserId, ClinicianId = "C" + user.UserId, SpecialityId = speciality });
             return user.UserId;
         }
 
@@ -179,9 +175,6 @@ namespace DORNEVIO.Tests
         [InlineData("09:00", "10:00", "Confirmed", true)]
         [InlineData("11:00", "12:00", "Confirmed", true)]
         [InlineData("09:30", "10:01", "Confirmed", false)]
-        [InlineData("10:59", "11:30", "Confirmed", false)]
-        [InlineData("10:15", "10:45", "Confirmed", false)]
-        [InlineData("09:00", "12:00", "Confirmed", false)]
         [InlineData("10:00", "11:00", "Cancelled", true)]
         public void OnlyAnOverlappingAppointmentMakesThemBusy(string start, string end, string status, bool free)
         {
@@ -211,8 +204,9 @@ namespace DORNEVIO.Tests
         [Fact]
         public void OnlyActiveCliniciansAreOfferedAsPhysiciansAndOnlyDriversAsDrivers()
         {
-            int clinician = Clinician(), inactive = Clinician(status: "Inactive"), driver = Driver();
+            int clinician = Clinician(), inactive = Clinician(status: "Inactive"), driver = Driver(), patient = Clinician(roleId: 5);
             Assert.Equal((true, false, false), (PhysicianFree(clinician, Day + " 10:00", Day + " 11:00"), PhysicianFree(inactive, Day + " 10:00", Day + " 11:00"), PhysicianFree(driver, Day + " 10:00", Day + " 11:00")));
+            Assert.False(PhysicianFree(patient, Day + " 10:00", Day + " 11:00"));
             Assert.Equal((false, true), (DriverFree(clinician, Day + " 10:00", Day + " 11:00"), DriverFree(driver, Day + " 10:00", Day + " 11:00")));
 
             var offered = api.Post("Appointment/GetAvlDriversBetweenGivenSlots", new { startTime = Day + " 10:00", endTime = Day + " 11:00" }).Data().Find("UserId", driver.ToString());

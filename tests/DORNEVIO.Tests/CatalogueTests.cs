@@ -3,7 +3,7 @@ using System.Text.Json;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J18–J23: lab tests, portfolios, services and packages, clinician costs, drivers, supply requests.</summary>
+    /// <summary>Lab tests, portfolios, services and packages, clinician costs, drivers, supply requests.</summary>
     [Collection("api")]
     public class CatalogueTests
     {

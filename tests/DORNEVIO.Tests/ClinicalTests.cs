@@ -2,23 +2,14 @@ using DORNEVIO.Entities;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J43–J48: the clinical data of a visit and the appointment attachments.</summary>
+    /// <summary>The clinical data of a visit and the appointment attachments.</summary>
     [Collection("api")]
     public class ClinicalTests
     {
         private readonly Api api;
         public ClinicalTests(Api api) => this.api = api;
 
-        // Rows of other issues' routes, made directly.
-        internal static int NewUser(string name)
-        {
-            using var db = new DornevioDbContext();
-            var user = new UserEntity { UserName = Api.Unique(name), RoleId = 3, Status = "Active", AddedBy = 1, CreatedDate = DateTime.Now };
-            db.Users.Add(user);
-            db.SaveChanges();
-            return user.UserId;
-        }
-
+        // Appointments made directly; the booking tests save them through their routes.
         internal static int NewAppointment(int patientId = 0, string status = "Confirmed", decimal? cost = null, DateTime? created = null, int? portfolioId = null, int? serviceId = null)
         {
             using var db = new DornevioDbContext();
@@ -51,10 +42,10 @@ namespace DORNEVIO.Tests
         [Fact]
         public void PrescriptionsAndVisitDataShowInThePatientsHealthRecords()
         {
-            var patient = NewUser("patient");
+            var patient = Api.NewUser(3).UserId;
             var older = NewAppointment(patient);
             var newer = NewAppointment(patient);
-            NewAppointment(NewUser("other"));
+            NewAppointment(Api.NewUser(3).UserId);
             using (var db = new DornevioDbContext())
             {
                 db.AppointmentVitals.Add(new AppointmentVitalsEntity { AppointmentId = newer, BP = "120/80", Pulse = "72" });
@@ -89,7 +80,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void PrescribersChooseActiveMedicinesWithThePatientsFavouritesMarked()
         {
-            var patient = NewUser("patient");
+            var patient = Api.NewUser(3).UserId;
             var names = new[] { Api.Unique("favourite"), Api.Unique("plain"), Api.Unique("inactive") };
             using (var db = new DornevioDbContext())
             {
@@ -104,7 +95,7 @@ namespace DORNEVIO.Tests
             Assert.Equal("Yes", list.Find("MedicineName", names[0]).Str("favoriteStatus"));
             Assert.Equal("No", list.Find("MedicineName", names[1]).Str("favoriteStatus"));
             Assert.DoesNotContain(list.EnumerateArray(), x => x.Str("MedicineName") == names[2]);
-            var forSomeoneElse = api.Post("Appointment/GetMedicineForPresc", new { Id = NewUser("other") }).Data();
+            var forSomeoneElse = api.Post("Appointment/GetMedicineForPresc", new { Id = Api.NewUser(3).UserId }).Data();
             Assert.Equal("No", forSomeoneElse.Find("MedicineName", names[0]).Str("favoriteStatus"));
         }
 

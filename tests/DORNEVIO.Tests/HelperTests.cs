@@ -1,5 +1,3 @@
-using DORNEVIO.Helpers;
-using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
 using System.Text;
@@ -7,7 +5,7 @@ using System.Text.Json;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J28 chat, J52 translation, and the helpers the models rest on.</summary>
+    /// <summary>Chat, saved and broadcast to the hub, and the translation of plain text.</summary>
     [Collection("api")]
     public class HelperTests
     {
@@ -53,25 +51,6 @@ namespace DORNEVIO.Tests
             var response = await api.CreateClient().PostAsync("api/Appointment/TranslationPlainTextToArabic",
                 new StringContent("{\"PlainText\":\"Your visit is confirmed\"}", Encoding.UTF8, "application/json"));
             Assert.Equal("[ar] Your visit is confirmed", await response.Content.ReadAsStringAsync());
-        }
-
-        [Fact]
-        public void UploadWritesTheFileWhereTheCallerSaid()
-        {
-            var path = Path.Combine(Path.GetTempPath(), Api.Unique("uploads"), "sub", "file.txt");
-            var bytes = Encoding.UTF8.GetBytes("content");
-            IFormFile file = new FormFile(new MemoryStream(bytes), 0, bytes.Length, "File", "file.txt");
-            Assert.True(new CommonLogic().upload(file, path, false));
-            Assert.Equal("content", File.ReadAllText(path));
-        }
-
-        [Fact]
-        public void EncryptedTextDecryptsBackAndIsNotPlain()
-        {
-            var stored = CommonLogic.Encrypt("someone@example.test");
-            Assert.NotEqual("someone@example.test", stored);
-            Assert.Equal(stored, CommonLogic.Encrypt("someone@example.test"));
-            Assert.Equal("someone@example.test", CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(stored)));
         }
     }
 }

@@ -2,7 +2,7 @@ using DORNEVIO.Entities;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J01–J17 and the token and access gates in front of them.</summary>
+    /// <summary>The master data and the token and access gates in front of them.</summary>
     [Collection("api")]
     public class MasterDataTests
     {

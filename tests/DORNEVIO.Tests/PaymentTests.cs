@@ -3,7 +3,7 @@ using static DORNEVIO.Tests.ClinicalTests;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J49 payments and J51 dashboard and revenue.</summary>
+    /// <summary>Payments, the dashboard and the revenue.</summary>
     [Collection("api")]
     public class PaymentTests
     {
@@ -49,7 +49,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void UpdatingThePaymentStatusAddsTheAmountAndNotifiesThePatient()
         {
-            var patient = NewUser("patient");
+            var patient = Api.NewUser(3).UserId;
             var id = NewAppointment(patient, cost: 300);
             Assert.True(api.Post("Appointment/UpdatePaymentStatus", new { Id = id, Status = "Partially Paid", PaymentType = "Cash", PaidAmount = 100m }, token: null).Ok());
             Assert.True(api.Post("Appointment/UpdatePaymentStatus", new { Id = id, Status = "Paid", PaymentType = "Card", PaidAmount = 200m }, token: null).Ok());
@@ -66,7 +66,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void AddedPaymentsAreListedAndEachUserSeesOnlyTheirOwn()
         {
-            var payer = NewUser("payer");
+            var payer = Api.NewUser(3).UserId;
             var id = NewAppointment(payer);
             Assert.True(api.Post("Appointment/AddAppointmentPayment", new { AppointmentId = id, UserId = payer, Amount = 75m, ServiceId = int.MaxValue }).Ok());
 
@@ -74,7 +74,7 @@ namespace DORNEVIO.Tests
             Assert.Null(all.Find("AppointmentId", id.ToString()).Str("ServiceName"));
             var own = api.Post("Appointment/GetAppointmentPaymentById", token: Api.Token(payer)).Data().EnumerateArray().Single();
             Assert.Equal((id, 75m), (own.Get("AppointmentId").GetInt32(), own.Get("Amount").GetDecimal()));
-            Assert.Empty(api.Post("Appointment/GetAppointmentPaymentById", token: Api.Token(NewUser("nobody"))).Data().EnumerateArray());
+            Assert.Empty(api.Post("Appointment/GetAppointmentPaymentById", token: Api.Token(Api.NewUser(3).UserId)).Data().EnumerateArray());
         }
 
         // In May 2031 in one new portfolio: from the first minute of the 1st to the last second of the
@@ -82,11 +82,11 @@ namespace DORNEVIO.Tests
         private (int portfolio, int confirmed, int june) BookMay2031()
         {
             int portfolio = Random.Shared.Next(1_000_000, int.MaxValue), other = portfolio - 1;
-            var patient = NewUser("patient");
+            var patient = Api.NewUser(3).UserId;
             var confirmed = NewAppointment(patient, "Confirmed", 100, new DateTime(2031, 5, 1, 0, 0, 0), portfolio);
             NewAppointment(patient, "Completed", 200, new DateTime(2031, 5, 31, 23, 59, 59), portfolio);
-            NewAppointment(NewUser("patient"), "Cancelled", 40, new DateTime(2031, 5, 15), portfolio);
-            NewAppointment(NewUser("patient"), "WaitList", null, new DateTime(2031, 5, 16), portfolio);
+            NewAppointment(Api.NewUser(3).UserId, "Cancelled", 40, new DateTime(2031, 5, 15), portfolio);
+            NewAppointment(Api.NewUser(3).UserId, "WaitList", null, new DateTime(2031, 5, 16), portfolio);
             NewAppointment(patient, "Completed", 1000, new DateTime(2031, 4, 30, 23, 59, 59), portfolio);
             var june = NewAppointment(patient, "Completed", 1000, new DateTime(2031, 6, 1), portfolio);
             NewAppointment(patient, "Completed", 1000, new DateTime(2031, 5, 10), other);

@@ -1,9 +1,10 @@
 using DORNEVIO.Entities;
+using DORNEVIO.Helpers;
 using UglyToad.PdfPig;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J26–J27: the invoice (issued, previewed, generated) and the booking summary.</summary>
+    /// <summary>The invoice (issued, previewed, generated) and the booking summary.</summary>
     [Collection("api")]
     public class ReportTests
     {
@@ -14,7 +15,7 @@ namespace DORNEVIO.Tests
         private static (int appointmentId, string patient, string service) Booking(string status, decimal? additional = null, decimal? paid = null, int? clinicianId = null)
         {
             using var db = new DornevioDbContext();
-            var patient = new UserEntity { UserName = Api.Unique("patient"), RoleId = 3, Status = "Active", AddedBy = 1, CreatedDate = DateTime.Now };
+            var patient = new UserEntity { UserName = Api.Unique("patient"), Mobile = CommonLogic.Encrypt("053257823196"), RoleId = 3, Status = "Active", AddedBy = 1, CreatedDate = DateTime.Now };
             var service = new ServiceEntity { ServiceName = Api.Unique("service"), Charge = 200, VAT = 30, Total = 230, AddedBy = 1 };
             db.Users.Add(patient);
             db.Service.Add(service);
@@ -55,6 +56,7 @@ namespace DORNEVIO.Tests
 
             var text = PdfText(reply.Str("data"));
             Assert.Contains(patient, text);
+            Assert.Contains("053257823196", text);
             Assert.Contains(service + " 200.00 30.00 230.00", text);
             Assert.Contains("Total: 230.00", text);
             Assert.Equal("Invoice_" + Appointment(id).InvoiceNumber + ".pdf", reply.Str("data"));
@@ -79,6 +81,7 @@ namespace DORNEVIO.Tests
             Assert.True(api.Post("Report/BookingSummary", new { Id = id }).Ok());
             var text = PdfText("BookingHistory_" + id + ".pdf");
             Assert.Contains(patient, text);
+            Assert.Contains("Mobile: 053257823196", text);
             Assert.Contains(service, text);
             Assert.Contains(clinician.UserName, text);
             Assert.Contains("2026-12-20 10:00 - 2026-12-20 11:00", text);

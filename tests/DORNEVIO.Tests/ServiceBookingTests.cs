@@ -3,23 +3,14 @@ using DORNEVIO.Entities;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J37 (book and schedule services) and J39 (the scheduled-service calendars).</summary>
+    /// <summary>Booking and scheduling services, and the scheduled-service calendars.</summary>
     [Collection("api")]
     public class ServiceBookingTests
     {
         private readonly Api api;
         public ServiceBookingTests(Api api) => this.api = api;
 
-        // Users and services have no route of this issue: they go straight into the database.
-        private static int NewUser(int roleId)
-        {
-            using var db = new DornevioDbContext();
-            var user = new UserEntity { UserName = Api.Unique("user"), RoleId = roleId, Status = "Active", CreatedDate = DateTime.Now };
-            db.Users.Add(user);
-            db.SaveChanges();
-            return user.UserId;
-        }
-
+        // Services go straight into the database; the catalogue tests save them through their routes.
         private static int NewService(string name)
         {
             using var db = new DornevioDbContext();
@@ -56,7 +47,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void BookAndScheduleServices()
         {
-            int patient = NewUser(5), provider = NewUser(4);
+            int patient = Api.NewUser(5).UserId, provider = Api.NewUser(4).UserId;
             string name = Api.Unique("nursing");
             var booked = Book(patient, NewService(name), NewService(Api.Unique("physio")));
             Assert.True(booked.Ok());
@@ -78,7 +69,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void CalendarsShowTheScheduledServices()
         {
-            int patient = NewUser(5), provider = NewUser(4);
+            int patient = Api.NewUser(5).UserId, provider = Api.NewUser(4).UserId;
             var ids = Book(patient, NewService(Api.Unique("nursing")), NewService(Api.Unique("physio"))).Data().Get("AppointmentIds")
                 .EnumerateArray().Select(x => x.GetInt32()).ToList();
             Schedule(ids[0], provider);
@@ -91,7 +82,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void ConfirmedAndCancelledServicesAreKeptApart()
         {
-            int patient = NewUser(5), provider = NewUser(4);
+            int patient = Api.NewUser(5).UserId, provider = Api.NewUser(4).UserId;
             var booked = Book(patient, NewService(Api.Unique("nursing")), NewService(Api.Unique("physio"))).Data();
             var ids = booked.Get("AppointmentIds").EnumerateArray().Select(x => x.GetInt32()).ToList();
             Schedule(ids[0], provider);
@@ -109,7 +100,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void ProvidersAndPatientsSeeOnlyTheirOwn()
         {
-            int patient = NewUser(5), otherPatient = NewUser(5), provider = NewUser(4), otherProvider = NewUser(4);
+            int patient = Api.NewUser(5).UserId, otherPatient = Api.NewUser(5).UserId, provider = Api.NewUser(4).UserId, otherProvider = Api.NewUser(4).UserId;
             int service = NewService(Api.Unique("nursing"));
             int mine = Book(patient, service).Data().Get("BookingId").GetInt32();
             int theirs = Book(otherPatient, service).Data().Get("BookingId").GetInt32();
@@ -133,7 +124,7 @@ namespace DORNEVIO.Tests
             foreach (var route in new[] { "SaveNewAppointments", "SaveScheduleServices" })
                 Assert.Equal("Error", api.Post("Appointment/" + route, new { JsonString = "not an object" }).Str("IsSuccess"));
 
-            int patient = NewUser(5);
+            int patient = Api.NewUser(5).UserId;
             var unknownService = Book(patient, NewService(Api.Unique("nursing")), 0);
             Assert.Equal("Failed to save data", unknownService.Str("Message"));
             Assert.DoesNotContain(api.Post("Appointment/NewGetAll").Data().EnumerateArray(), x => x.Get("PatientId").GetInt32() == patient);
@@ -141,7 +132,7 @@ namespace DORNEVIO.Tests
             int id = Book(patient, NewService(Api.Unique("nursing"))).Data().Get("BookingId").GetInt32();
             var reply = api.Post("Appointment/SaveScheduleServices", new
             {
-                JsonString = new object[] { new { AppointmentId = id, StartTime = "2026-02-01 10:00", ClinicianId = NewUser(4) }, new { AppointmentId = 0, ClinicianId = 1 } }
+                JsonString = new object[] { new { AppointmentId = id, StartTime = "2026-02-01 10:00", ClinicianId = Api.NewUser(4).UserId }, new { AppointmentId = 0, ClinicianId = 1 } }
             });
             Assert.False(reply.Ok());
             Assert.Equal("Pending", api.Post("Appointment/GetAppointmentServiceById", new { Id = id }).Data().Str("Status"));

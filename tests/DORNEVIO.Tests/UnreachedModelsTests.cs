@@ -6,21 +6,13 @@ using Microsoft.EntityFrameworkCore;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>Issue 13: the models no route reaches, through their public calls.</summary>
+    /// <summary>The models no route reaches, through their public calls.</summary>
     [Collection("api")]
     public class UnreachedModelsTests
     {
         private static readonly JwtStatus admin = new JwtStatus { UserId = 1 };
 
         public UnreachedModelsTests(Api api) { }
-
-        private static T Insert<T>(T row) where T : class
-        {
-            using var db = new DornevioDbContext();
-            db.Add(row);
-            db.SaveChanges();
-            return row;
-        }
 
         [Fact]
         public void AmbulanceIsSavedUpdatedAndReadBack()
@@ -50,8 +42,8 @@ namespace DORNEVIO.Tests
         [Fact]
         public void MedicineListsShowCategoryManufacturerAndStock()
         {
-            var category = Insert(new MedicineCategoryEntity { CategoryName = Api.Unique("category"), AddedBy = 1 });
-            var maker = Insert(new ManufacturerEntity { ManufacturerName = Api.Unique("maker"), AddedBy = 1 });
+            var category = Api.Insert(new MedicineCategoryEntity { CategoryName = Api.Unique("category"), AddedBy = 1 });
+            var maker = Api.Insert(new ManufacturerEntity { ManufacturerName = Api.Unique("maker"), AddedBy = 1 });
             var name = Api.Unique("medicine");
             Assert.True(new MedicineModel().Save(new MedicineEntity
             {

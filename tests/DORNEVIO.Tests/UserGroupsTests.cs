@@ -2,29 +2,18 @@ using DORNEVIO.Entities;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J24 user groups and access links, J25 invoice summaries (the UserGroups/ copies).</summary>
+    /// <summary>User groups and access links, and the invoice summaries (the UserGroups/ copies).</summary>
     [Collection("api")]
     public class UserGroupsTests
     {
         private readonly Api api;
         public UserGroupsTests(Api api) => this.api = api;
 
-        private static T Insert<T>(T row) where T : class
-        {
-            using var db = new DornevioDbContext();
-            db.Add(row);
-            db.SaveChanges();
-            return row;
-        }
-
-        private static UserEntity NewUser() =>
-            Insert(new UserEntity { UserName = Api.Unique("user"), RoleId = 2, Status = "Active", AddedBy = 1, CreatedDate = DateTime.Now });
-
         [Fact]
         public void GroupGetsAccessLinksAndIsAssignedToAUser()
         {
-            var group = Insert(new UserGroup { GroupName = Api.Unique("group") });
-            var user = NewUser();
+            var group = Api.Insert(new UserGroup { GroupName = Api.Unique("group") });
+            var user = Api.NewUser(2);
             Assert.Equal("Active", api.Post("UserGroups/GetAll").Data().Find("GroupName", group.GroupName).Str("Status"));
 
             Assert.True(api.Post("UserGroups/UpdateStatus", new { AccessLinks = "dashboard", GroupId = group.GroupId }).Ok());
@@ -46,7 +35,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void UnknownGroupOrUserWithoutGroupAnswersNoData()
         {
-            var user = NewUser();
+            var user = Api.NewUser(2);
             foreach (var reply in new[]
             {
                 api.Post("UserGroups/GetAllAccessLinks", new { Id = -1 }),
@@ -61,16 +50,18 @@ namespace DORNEVIO.Tests
         }
 
         [Fact]
-        public void InvoiceSummaryAndServicesOfAnAppointmentWithPayments()
+        public void InvoiceSummaryOfInvoicedAppointmentsAndServicesOfTheirPayments()
         {
-            var patient = NewUser();
-            ServiceEntity NewService() => Insert(new ServiceEntity { ServiceName = Api.Unique("service"), Charge = 100, VAT = 15, Total = 115, AddedBy = 1 });
+            var patient = Api.NewUser(2);
+            ServiceEntity NewService() => Api.Insert(new ServiceEntity { ServiceName = Api.Unique("service"), Charge = 100, VAT = 15, Total = 115, AddedBy = 1 });
             var visit = NewService();
             var extra = NewService();
-            var paid = Insert(new AppointmentEntity { PatientId = patient.UserId, ServiceId = visit.ServiceId, Status = "Confirmed", InvoiceNumber = Api.Unique("INV"), AddedBy = 1 });
-            var unpaid = Insert(new AppointmentEntity { PatientId = patient.UserId, ServiceId = visit.ServiceId, Status = "Confirmed", AddedBy = 1 });
-            Insert(new AppointmentPaymentEntity { AppointmentId = paid.AppointmentId, Amount = 115, PaymentAmount = 115, Status = "Paid" });
-            Insert(new AppointmentPaymentEntity { AppointmentId = paid.AppointmentId, ServiceId = extra.ServiceId, Amount = 50, PaymentAmount = 50, Status = "Paid" });
+            var paid = Api.Insert(new AppointmentEntity { PatientId = patient.UserId, ServiceId = visit.ServiceId, Status = "Confirmed", InvoiceNumber = Api.Unique("INV"), AddedBy = 1 });
+            var unpaid = Api.Insert(new AppointmentEntity { PatientId = patient.UserId, ServiceId = visit.ServiceId, Status = "Confirmed", InvoiceNumber = Api.Unique("INV"), AddedBy = 1 });
+            var notInvoiced = Api.Insert(new AppointmentEntity { PatientId = patient.UserId, ServiceId = visit.ServiceId, Status = "Confirmed", AddedBy = 1 });
+            Api.Insert(new AppointmentPaymentEntity { AppointmentId = notInvoiced.AppointmentId, Amount = 115, PaymentAmount = 115, Status = "Paid" });
+            Api.Insert(new AppointmentPaymentEntity { AppointmentId = paid.AppointmentId, Amount = 115, PaymentAmount = 115, Status = "Paid" });
+            Api.Insert(new AppointmentPaymentEntity { AppointmentId = paid.AppointmentId, ServiceId = extra.ServiceId, Amount = 50, PaymentAmount = 50, Status = "Paid" });
 
             var summary = api.Post("UserGroups/GetInvoiceSummary").Data();
             var row = summary.Find("AppointmentId", paid.AppointmentId.ToString());
@@ -78,12 +69,13 @@ namespace DORNEVIO.Tests
             Assert.Equal(patient.UserName, row.Str("PatientName"));
             Assert.Equal(visit.ServiceName, row.Str("ServiceName"));
             Assert.Equal(165m, row.Get("Amount").GetDecimal());
-            Assert.DoesNotContain(summary.EnumerateArray(), x => x.Str("AppointmentId") == unpaid.AppointmentId.ToString());
+            Assert.Equal(0m, summary.Find("AppointmentId", unpaid.AppointmentId.ToString()).Get("Amount").GetDecimal());
+            Assert.DoesNotContain(summary.EnumerateArray(), x => x.Str("AppointmentId") == notInvoiced.AppointmentId.ToString());
 
-            // Each payment with its own service, else the appointment's.
+            // Each payment with the appointment's invoice number and its own service, else the appointment's.
             var services = api.Post("UserGroups/GetInvoiceService").Data().EnumerateArray()
-                .Where(x => x.Str("AppointmentId") == paid.AppointmentId.ToString()).Select(x => x.Str("ServiceName"));
-            Assert.Equal(new[] { visit.ServiceName, extra.ServiceName }, services);
+                .Where(x => x.Str("AppointmentId") == paid.AppointmentId.ToString()).Select(x => (x.Str("InvoiceNumber"), x.Str("ServiceName")));
+            Assert.Equal(new[] { (paid.InvoiceNumber, visit.ServiceName), (paid.InvoiceNumber, extra.ServiceName) }, services);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Text.Json;
 
 namespace DORNEVIO.Tests
 {
-    /// <summary>J29–J35: users and clinicians, patients' self-registration, availability, documents, audit log.</summary>
+    /// <summary>Users and clinicians, patients' self-registration, availability, documents, audit log.</summary>
     [Collection("api")]
     public class UserTests
     {
@@ -107,6 +107,7 @@ namespace DORNEVIO.Tests
         {
             var email = Api.Unique("pat") + "@example.test";
             var mobile = Api.Unique("05");
+            Assert.False(api.Post("User/RegisterPatient", new { UserName = "Sam Patient", Email = email, DOB = "15/07/1991" }, null).Ok());
             var reply = api.Post("User/RegisterPatient", new { UserName = "Sam Patient", Email = email, Mobile = mobile, Password = "Secret1!", DOB = "1990-04-02", NationalId = "N-1", PatientType = "Saudi" }, null);
             Assert.True(reply.Ok(), reply.ToString());
 
@@ -224,8 +225,10 @@ namespace DORNEVIO.Tests
         [Fact]
         public void AWhatsappDocumentIsUploaded()
         {
+            File.Delete("Uploads/Whatsapp/Document.txt");
             var reply = api.PostForm("User/UploadWhatsappDocs", new() { ["Document"] = new byte[] { 9 } }, null);
             Assert.Equal("Document.txt", reply.Data().Str("doc"));
+            Assert.True(File.Exists(Path.Combine(reply.Data().Str("path"), "Document.txt")));
         }
     }
 }
