@@ -225,7 +225,7 @@ namespace DORNEVIO.Tests
         [Fact]
         public void AWhatsappDocumentIsUploaded()
         {
-            File.Delete("Uploads/Whatsapp/Document.txt");
+            if (File.Exists("Uploads/Whatsapp/Document.txt")) File.Delete("Uploads/Whatsapp/Document.txt");
             var reply = api.PostForm("User/UploadWhatsappDocs", new() { ["Document"] = new byte[] { 9 } }, null);
             Assert.Equal("Document.txt", reply.Data().Str("doc"));
             Assert.True(File.Exists(Path.Combine(reply.Data().Str("path"), "Document.txt")));
