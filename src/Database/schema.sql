@@ -1161,12 +1161,13 @@ $$;
 -- ClinicianDetails, drivers, SpecialityId 8, left out) with no appointment that is not cancelled
 -- overlapping the period [StartTime, EndTime) and no OnVacation row whose days (FromDate to ToDate,
 -- both whole) overlap it.
--- Periods that only touch do not overlap.
+-- Periods that only touch do not overlap. Times that do not read as timestamps fail first, whatever rows exist.
 CREATE FUNCTION hth_GetAvlPhysiciansBetweenGivenSlotsNew(p_starttime text, p_endtime text)
 RETURNS TABLE("UserId" integer, "UserName" text, "Email" text, "Mobile" text, "DOB" text, "RoleId" integer,
     "AddedBy" integer, "Status" text, "TermsCondStatus" text, "CredStatus" integer, "Image" text, "Gender" text,
     "IsPasswordChange" boolean, "SpecialityId" integer, "ClinicianId" text)
 LANGUAGE sql AS $$
+    SELECT p_starttime::timestamp, p_endtime::timestamp;
     SELECT u."UserId", u."UserName", u."Email", u."Mobile", u."DOB", u."RoleId",
         u."AddedBy", u."Status", u."TermsCondStatus", u."CredStatus", u."Image", u."Gender",
         u."IsPasswordChange", c."SpecialityId", c."ClinicianId"
@@ -1187,10 +1188,12 @@ $$;
 
 -- AppointmentModel.GetAvlDriversBetweenGivenSlots: the same for drivers (Active Users with ClinicianDetails
 -- SpecialityId 8; Appointments.DriverId holds their UserId), with the licence of their latest Driver row.
+-- Times that do not read as timestamps fail first, whatever rows exist.
 CREATE FUNCTION hth_GetAvlDriversBetweenGivenSlotsNew(p_starttime text, p_endtime text)
 RETURNS TABLE("UserId" integer, "UserName" text, "Mobile" text, "DrivingLicenceNumber" text, "LiecenceType" text,
     "ValidityDate" text, "Status" text, "AmbulanceId" integer)
 LANGUAGE sql AS $$
+    SELECT p_starttime::timestamp, p_endtime::timestamp;
     SELECT u."UserId", u."UserName", u."Mobile", d."LicenceId", d."LicenceType",
         to_char(d."ExpiryDate", 'YYYY-MM-DD'), u."Status", d."AmbulanceId"
     FROM "Users" u
