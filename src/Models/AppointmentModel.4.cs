@@ -16,27 +16,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var ds = (from a in db.AppointmentPayment
-                          join lg1 in db.Service on a.ServiceId equals lg1.ServiceId into log1
-                          from x in log1.DefaultIfEmpty()
-                          select new
-                          {
-                              a.Id,
-                              a.AppointmentId,
-                              a.Amount,
-                              a.TransactionId,
-                              a.Status,
-                              a.Response,
-                              a.CreatedDate,
-                              a.UserId,
-                              a.ZohoPaymentId,
-                              a.ServiceId,
-                              a.InvoiceNumber,
-                              a.PaymentAmount,
-                              a.Date,
-                              a.Type,
-                              x.ServiceName
-                          }).ToList();
+                var ds = PaymentsWithServiceName(db.AppointmentPayment).ToList();
 
                 if (ds == null)
                 {
@@ -53,6 +33,34 @@ namespace DORNEVIO.Models
 
         }
     
+        /// <summary>
+        /// The payments with the name of their service (null when the service is unknown).
+        /// </summary>
+        private IQueryable<object> PaymentsWithServiceName(IQueryable<AppointmentPaymentEntity> payments)
+        {
+            return from a in payments
+                   join lg1 in db.Service on a.ServiceId equals lg1.ServiceId into log1
+                   from x in log1.DefaultIfEmpty()
+                   select new
+                   {
+                       a.Id,
+                       a.AppointmentId,
+                       a.Amount,
+                       a.TransactionId,
+                       a.Status,
+                       a.Response,
+                       a.CreatedDate,
+                       a.UserId,
+                       a.ZohoPaymentId,
+                       a.ServiceId,
+                       a.InvoiceNumber,
+                       a.PaymentAmount,
+                       a.Date,
+                       a.Type,
+                       x.ServiceName
+                   };
+        }
+
         public Ret CancelAppointments(int AppointmentId,string CancelationReason)
         {
             try

@@ -40,29 +40,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var data = (from a in db.AppointmentPayment
-                            join lg1 in db.Service on a.ServiceId equals lg1.ServiceId into log1
-                            from x in log1.DefaultIfEmpty()
-                            where a.AppointmentId == Id
-                            orderby a.Id
-                            select new
-                            {
-                                a.Id,
-                                a.AppointmentId,
-                                a.Amount,
-                                a.TransactionId,
-                                a.Status,
-                                a.Response,
-                                a.CreatedDate,
-                                a.UserId,
-                                a.ZohoPaymentId,
-                                a.ServiceId,
-                                a.InvoiceNumber,
-                                a.PaymentAmount,
-                                a.Date,
-                                a.Type,
-                                x.ServiceName
-                            }).ToList();
+                var data = PaymentsWithServiceName(db.AppointmentPayment.Where(x => x.AppointmentId == Id).OrderBy(x => x.Id)).ToList();
                 return new Ret { status = true, message = FetchMessage(data, "Payment"), data = data };
             }
             catch (Exception e)
