@@ -158,7 +158,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                // The row of GetAll for one user: the user with its patient details, if any.
+                // GetAll's users row for one user, whatever its Status, with GroupId, Provider3PL and Providers too.
                 var data =
                 (
                     from a in db.Users
