@@ -33,7 +33,7 @@ namespace DORNEVIO.Controllers
                 // true.
                 return Ok(new { status = ret.status, IstokenExpired = tkn.IstokenExpired == true, message = ret.message, data = ret.data });
             }
-            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + ex.InnerException }); }
+            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + (ex.InnerException ?? ex) }); }
         }
 
         [HttpPost]
@@ -47,7 +47,7 @@ namespace DORNEVIO.Controllers
                 Ret ret = tkn.IstokenExpired == true || tkn.status == false ? tkn : model.SaveClinicalPhotography(entity, tkn.data);
                 return Ok(new { status = ret.status, IstokenExpired = tkn.IstokenExpired == true, message = ret.message, data = ret.data });
             }
-            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + ex.InnerException }); }
+            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + (ex.InnerException ?? ex) }); }
         }
 
         [HttpPost]
@@ -63,7 +63,7 @@ namespace DORNEVIO.Controllers
 
                 return Ok(new { status = ret.status, IstokenExpired = tkn.IstokenExpired == true, message = ret.message, data = ret.data });
             }
-            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + ex.InnerException }); }
+            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + (ex.InnerException ?? ex) }); }
         }
 
         [HttpPost]
@@ -77,7 +77,7 @@ namespace DORNEVIO.Controllers
                 Ret ret = tkn.IstokenExpired == true || tkn.status == false ? tkn : model.SaveEndorsementFile(entity, tkn.data);
                 return Ok(new { status = ret.status, IstokenExpired = tkn.IstokenExpired == true, message = ret.message, data = ret.data });
             }
-            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + ex.InnerException }); }
+            catch (Exception ex) { return Ok(new { message = "Error", data = "Failed to load data. Error: " + (ex.InnerException ?? ex) }); }
         }
     }
 }

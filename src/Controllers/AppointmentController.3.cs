@@ -37,7 +37,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -62,7 +62,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -87,7 +87,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -117,7 +117,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -147,7 +147,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -177,7 +177,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -207,7 +207,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -237,7 +237,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -267,7 +267,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -297,7 +297,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -327,7 +327,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -357,7 +357,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 

@@ -32,7 +32,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }
@@ -60,7 +60,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }
@@ -87,7 +87,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }
@@ -114,7 +114,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }
@@ -141,7 +141,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }
@@ -168,7 +168,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }
@@ -196,7 +196,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException,
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e),
                 });
             }
         }

@@ -48,7 +48,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -76,7 +76,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -100,7 +100,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -124,7 +124,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -148,7 +148,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -173,7 +173,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -200,12 +200,20 @@ namespace DORNEVIO.Controllers
         {
             try
             {
+                string Token = (string)Request.Headers["Authorization"];
+                Ret ret = masterModel.CheckToken(Token);
+                Ret check = masterModel.CheckAceess(true);
+                if (ret.IstokenExpired == true || !check.status)
+                {
+                    Ret refused = ret.IstokenExpired == true ? ret : check;
+                    return Ok(new { status = refused.status, IstokenExpired = ret.IstokenExpired ?? false, message = refused.message, data = refused.data });
+                }
                 string str = model.FetchEmailMobile(onlyId.Id);
                 return Ok(new { status = true, message = "",data=str});
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

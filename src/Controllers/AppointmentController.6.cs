@@ -39,9 +39,9 @@ namespace DORNEVIO.Controllers
             catch (Exception ex)
             {
                 // In this branch IsSuccess is the string "Error" instead of a boolean, so clients
-                // must handle both types. The Data field is left out. When InnerException is null,
-                // the message ends right after "Error: ".
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                // must handle both types. The Data field is left out. The message names the inner
+                // exception, or the exception itself when it has none.
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -61,7 +61,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -81,7 +81,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -100,7 +100,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -118,7 +118,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -135,7 +135,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -152,7 +152,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -172,7 +172,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -192,7 +192,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { IsSuccess = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

@@ -31,7 +31,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -52,7 +52,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -73,7 +73,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -94,7 +94,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -114,7 +114,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -134,7 +134,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -154,7 +154,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
 
@@ -174,7 +174,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -195,7 +195,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
 
@@ -219,7 +219,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }

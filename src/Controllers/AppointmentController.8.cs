@@ -26,7 +26,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -43,7 +43,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -60,7 +60,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

@@ -40,7 +40,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -128,7 +128,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -154,7 +154,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -187,7 +187,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -220,7 +220,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -246,7 +246,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -256,12 +256,15 @@ namespace DORNEVIO.Controllers
         {
             try
             {
-                Ret response = model.GetById(entity.Id);
-                return Ok(new { status = response.status, message = response.message, data = response.data });
+                string authHeader = Request.Headers["Authorization"];
+                Ret dynObj = masterModel.CheckToken(authHeader);
+                Ret dynObj1 = masterModel.CheckAceess(true);
+                Ret response = dynObj.IstokenExpired == true ? dynObj : dynObj1.status ? model.GetById(entity.Id) : dynObj1;
+                return Ok(new { status = response.status, IstokenExpired = dynObj.IstokenExpired.GetValueOrDefault(), message = response.message, data = response.data });
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -287,7 +290,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -313,7 +316,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Result = "Error", Message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 

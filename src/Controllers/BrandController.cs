@@ -38,7 +38,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
 
@@ -59,7 +59,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
 
@@ -80,7 +80,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException?.ToString()));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
 
@@ -99,7 +99,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException?.ToString()));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
         /// <summary>
@@ -120,7 +120,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException?.ToString()));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
     }

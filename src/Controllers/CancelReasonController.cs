@@ -34,7 +34,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
 
@@ -55,7 +55,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
 
@@ -76,7 +76,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException?.ToString()));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
 
@@ -95,7 +95,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException?.ToString()));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
         /// <summary>
@@ -116,7 +116,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + ex.InnerException?.ToString()));
+                return Ok(new token<string, string>("Error", "Failed to load data. Error: " + (ex.InnerException ?? ex)));
             }
         }
     }

@@ -41,7 +41,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
 
@@ -65,7 +65,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         /// <summary>
@@ -86,7 +86,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         /// <summary>
@@ -106,7 +106,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
 
@@ -133,7 +133,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Success = "Error", Message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
     }

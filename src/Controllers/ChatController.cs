@@ -43,7 +43,8 @@ namespace DORNEVIO.Controllers
 
                 chatEntity = res.data;
 
-                await _hubContext.Clients.All.SendAsync("ReceiveChat",chatEntity);
+                if (res.status)
+                    await _hubContext.Clients.Groups(chatEntity.SenderId.ToString(), chatEntity.ReceiverId.ToString()).SendAsync("ReceiveChat",chatEntity);
             }
             else
             {

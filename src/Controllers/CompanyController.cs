@@ -33,7 +33,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException?.ToString() });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -54,7 +54,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException?.ToString() });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -75,7 +75,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException?.ToString() });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -91,7 +91,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException?.ToString() });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -115,7 +115,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException?.ToString() });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

@@ -35,7 +35,7 @@ namespace DORNEVIO.Controllers
             catch (Exception ex)
             {
                 Log.Information("SaveEmployeeEducation at " + DateTime.Now.ToString() + " message " + ex.Message);
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
 
             }
 
@@ -62,7 +62,7 @@ namespace DORNEVIO.Controllers
             catch (Exception ex)
             {
                 Log.Information("GetById at " + DateTime.Now.ToString() + " message " + ex.Message);
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
 
             }
 
@@ -90,7 +90,7 @@ namespace DORNEVIO.Controllers
             catch (Exception ex)
             {
                 Log.Information("GetAll at " + DateTime.Now.ToString() + " message " + ex.Message);
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
 
             }
 
@@ -117,7 +117,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
 
             }
 

@@ -27,7 +27,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -46,7 +46,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -64,7 +64,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -79,7 +79,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -98,7 +98,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

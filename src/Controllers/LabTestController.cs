@@ -36,7 +36,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -65,7 +65,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -90,7 +90,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -114,7 +114,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -142,7 +142,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -166,7 +166,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }

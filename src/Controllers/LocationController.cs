@@ -35,7 +35,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e)
                 });
             }
         }
@@ -62,7 +62,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e)
                 });
             }
         }
@@ -89,7 +89,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e)
                 });
             }
         }
@@ -113,7 +113,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e)
                 });
             }
         }
@@ -141,7 +141,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     status = "Error",
-                    message = "Failed to load data. Error: " + e.InnerException
+                    message = "Failed to load data. Error: " + (e.InnerException ?? e)
                 });
             }
         }

@@ -29,7 +29,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -50,7 +50,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -67,7 +67,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -88,7 +88,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
     }

@@ -30,7 +30,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -51,7 +51,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -68,7 +68,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -89,7 +89,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
     }

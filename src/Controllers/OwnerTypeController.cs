@@ -35,7 +35,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -60,7 +60,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -85,7 +85,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -107,7 +107,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -134,7 +134,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

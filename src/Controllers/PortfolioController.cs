@@ -31,7 +31,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -50,7 +50,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -68,7 +68,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -78,15 +78,18 @@ namespace DORNEVIO.Controllers
         {
             try
             {
-                Ret ret = model.AddPortfolioImage(entity);
+                string token = (string)Request.Headers["Authorization"];
+                Ret tokenResult = masterModel.CheckToken(token);
+                Ret access = masterModel.CheckAceess(true);
+                Ret ret = tokenResult.IstokenExpired == true ? tokenResult : access.status ? model.AddPortfolioImage(entity) : access;
                 if (ret.status)
                 {
-                    return Ok(new { status = ret.status, message = ret.message, data = ret.data });
+                    return Ok(new { status = ret.status, IstokenExpired = tokenResult.IstokenExpired == true, message = ret.message, data = ret.data });
                 }
                 else
                 {
 
-                    return Ok(new { status = ret.status, message = ret.message, data = ret.data });
+                    return Ok(new { status = ret.status, IstokenExpired = tokenResult.IstokenExpired == true, message = ret.message, data = ret.data });
                 }
             }
             catch (Exception ex)
@@ -111,7 +114,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
 
         }

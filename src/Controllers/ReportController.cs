@@ -27,6 +27,11 @@ namespace DORNEVIO.Controllers
                 string token = Request.Headers["Authorization"];
                 Ret tokenData = masterModel.CheckToken(token);
                 Ret res = masterModel.CheckAceess(true);
+                if (tokenData.IstokenExpired == true || !res.status)
+                {
+                    Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
+                    return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
+                }
 
                 AppointmentModel model = new AppointmentModel();
                 var base64Pdf = "";
@@ -83,7 +88,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to generate invoice report. Error: " + ex.InnerException
+                    message = "Failed to generate invoice report. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -98,6 +103,11 @@ namespace DORNEVIO.Controllers
                 string token = Request.Headers["Authorization"];
                 Ret tokenData = masterModel.CheckToken(token);
                 Ret res = masterModel.CheckAceess(true);
+                if (tokenData.IstokenExpired == true || !res.status)
+                {
+                    Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
+                    return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
+                }
 
                 AppointmentModel model = new AppointmentModel();
                 var base64Pdf = "";
@@ -145,7 +155,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to generate invoice report. Error: " + ex.InnerException
+                    message = "Failed to generate invoice report. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -155,6 +165,14 @@ namespace DORNEVIO.Controllers
         {
             try
             {
+                string token = Request.Headers["Authorization"];
+                Ret tokenData = masterModel.CheckToken(token);
+                Ret res = masterModel.CheckAceess(true);
+                if (tokenData.IstokenExpired == true || !res.status)
+                {
+                    Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
+                    return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
+                }
                 AppointmentModel entity = new AppointmentModel();
                 BookingSummary report = new BookingSummary();
                 var folderPath = System.IO.Path.GetFullPath("~\\Uploads\\Reports\\").Replace("~\\", "");
@@ -193,7 +211,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to generate BookingHistory report. Error: " + ex.InnerException
+                    message = "Failed to generate BookingHistory report. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -222,7 +240,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         } 
@@ -251,7 +269,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -280,7 +298,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }

@@ -42,7 +42,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -69,7 +69,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -96,7 +96,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }
@@ -111,7 +111,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { error = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { error = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -143,7 +143,7 @@ namespace DORNEVIO.Controllers
                 return Ok(new
                 {
                     error = "Error",
-                    message = "Failed to load data. Error: " + ex.InnerException
+                    message = "Failed to load data. Error: " + (ex.InnerException ?? ex)
                 });
             }
         }

@@ -42,7 +42,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -64,7 +64,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -86,7 +86,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -108,7 +108,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
 
@@ -118,14 +118,17 @@ namespace DORNEVIO.Controllers
         {
             try
             {
-                var result = model.AddServiceImage(entity);
+                string token = (string)Request.Headers["Authorization"];
+                Ret tokenResult = masterModel.CheckToken(token);
+                Ret access = masterModel.CheckAceess(true);
+                var result = tokenResult.IstokenExpired == true ? tokenResult : access.status ? model.AddServiceImage(entity) : access;
                 if (result.status)
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
                 else
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
 
                 }
             }

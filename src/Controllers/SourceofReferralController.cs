@@ -35,7 +35,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -55,7 +55,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }
@@ -74,7 +74,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
 
@@ -89,7 +89,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
        
@@ -109,7 +109,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { message = "Error", description = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { message = "Error", description = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
 
         }

@@ -25,7 +25,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -41,7 +41,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -57,7 +57,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -71,7 +71,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
         [HttpPost]
@@ -88,7 +88,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception e)
             {
-                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + e.InnerException });
+                return Ok(new { Error = "Error", message = "Failed to load data. Error: " + (e.InnerException ?? e) });
             }
         }
     }

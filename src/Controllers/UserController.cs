@@ -36,7 +36,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -50,7 +50,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -67,7 +67,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -83,7 +83,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -99,7 +99,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -127,14 +127,17 @@ namespace DORNEVIO.Controllers
         {
             try
             {
-                var result = model.AddProfilePhoto(entity);
+                string token = (string)Request.Headers["Authorization"];
+                Ret tokenResult = masterModel.CheckToken(token);
+                Ret access = masterModel.CheckAceess(true);
+                var result = tokenResult.IstokenExpired == true ? tokenResult : access.status ? model.AddProfilePhoto(entity) : access;
                 if (result.status == true)
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
                 else
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
             }
             catch (Exception ex)
@@ -149,14 +152,17 @@ namespace DORNEVIO.Controllers
         {
             try
             {
-                var result = model.GetProfilePhoto(onlyid.Id);
+                string token = (string)Request.Headers["Authorization"];
+                Ret tokenResult = masterModel.CheckToken(token);
+                Ret access = masterModel.CheckAceess(true);
+                var result = tokenResult.IstokenExpired == true ? tokenResult : access.status ? model.GetProfilePhoto(onlyid.Id) : access;
                 if (result.status == true)
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
                 else
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
             }
             catch (Exception ex)
@@ -172,14 +178,17 @@ namespace DORNEVIO.Controllers
         {
             try
             {
-                var result = model.UploadWhatsappDocs(entity);
+                string token = (string)Request.Headers["Authorization"];
+                Ret tokenResult = masterModel.CheckToken(token);
+                Ret access = masterModel.CheckAceess(true);
+                var result = tokenResult.IstokenExpired == true ? tokenResult : access.status ? model.UploadWhatsappDocs(entity) : access;
                 if (result.status == true)
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
                 else
                 {
-                    return Ok(new { status = result.status, message = result.message, data = result.data });
+                    return Ok(new { status = result.status, IstokenExpired = tokenResult.IstokenExpired == true, message = result.message, data = result.data });
                 }
             }
             catch (Exception ex)
@@ -293,7 +302,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -309,7 +318,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -329,7 +338,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -348,7 +357,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -364,7 +373,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -381,7 +390,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -401,7 +410,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -418,7 +427,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
         [HttpPost]
@@ -435,7 +444,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { status = "Error", message = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { status = "Error", message = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

@@ -30,7 +30,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
 
         }
@@ -50,7 +50,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
 
         }
@@ -71,7 +71,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
         }
 
@@ -91,7 +91,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
 
         }
@@ -111,7 +111,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
 
 
@@ -133,7 +133,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
 
 
@@ -156,7 +156,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
 
 
@@ -178,7 +178,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception err)
             {
-                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + err.InnerException });
+                return Ok(new { Status = "Error", Message = "Failed to load data. Error: " + (err.InnerException ?? err) });
             }
         }
     }

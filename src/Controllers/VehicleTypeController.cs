@@ -26,7 +26,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -44,7 +44,7 @@ namespace DORNEVIO.Controllers
 
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -62,7 +62,7 @@ namespace DORNEVIO.Controllers
 
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -77,7 +77,7 @@ namespace DORNEVIO.Controllers
 
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
 
@@ -94,7 +94,7 @@ namespace DORNEVIO.Controllers
             }
             catch (Exception ex)
             {
-                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + ex.InnerException });
+                return Ok(new { Error = "Error", Description = "Failed to load data. Error: " + (ex.InnerException ?? ex) });
             }
         }
     }

@@ -69,7 +69,6 @@ namespace DORNEVIO.Models
                     x.FitnessValidityDate = entity.FitnessValidityDate;
                     x.LeaseStartDate = entity.LeaseStartDate;
                     x.LeaseEndDate = entity.LeaseEndDate;
-                    x.CreatedDate = DateTime.Now;
                     x.VehicleId = entity.VehicleId;
                     x.OwnerType = entity.OwnerType;
                     x.Company = entity.Company;

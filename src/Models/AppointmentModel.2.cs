@@ -140,16 +140,6 @@ namespace DORNEVIO.Models
             try
             {
                 var _data = db.EndorsementFile.Where(x => x.AppointmentId == entityForm.AppointmentId).FirstOrDefault();
-                if (_data != null)
-                {
-                    var path = Path.GetFullPath("Uploads/Endorsement/" + _data.FileName);
-                    db.EndorsementFile.Remove(_data);
-                    db.SaveChanges();
-                    if (File.Exists(path))
-                    {
-                        File.Delete(path);
-                    }
-                }
                 var helper = new CommonLogic();
                 string imageName = DateTime.Now.ToString("yyyyMMddHHmmss");
                 var message = "";
@@ -167,6 +157,17 @@ namespace DORNEVIO.Models
                     if (!UploadStatus)
                     {
                         message = "Failed to upload image.";
+                        return new Ret { status = false, message = message };
+                    }
+                }
+                if (_data != null)
+                {
+                    var path = Path.GetFullPath("Uploads/Endorsement/" + _data.FileName);
+                    db.EndorsementFile.Remove(_data);
+                    db.SaveChanges();
+                    if (File.Exists(path) && _data.FileName != imageName)
+                    {
+                        File.Delete(path);
                     }
                 }
                 entity.Description = entityForm.Description;

@@ -116,7 +116,7 @@ namespace DORNEVIO.Models
                 var checkResult = db.Appointments.Where(x => x.AppointmentId == obj.AppointmentId).FirstOrDefault();
                 if (checkResult != null)
                 {
-                    checkResult.InTime = obj.OutTime;
+                    checkResult.InTime = obj.InTime ?? checkResult.InTime;
                     checkResult.OutTime = obj.OutTime;
                     checkResult.Status = obj.Status;
                     checkResult.IsMarkAsCompleted = "Yes";
@@ -162,6 +162,7 @@ namespace DORNEVIO.Models
                     if (!upload)
                     {
                         error = "Failed to upload image.";
+                        return new Ret() { status = false, message = error };
                     }
 
                 }

@@ -101,6 +101,7 @@ public partial class AppointmentModel : MasterModel
                 if (!fileresult)
                 {
                     ImageErrorDetails = "Failed to upload image.";
+                    return new Ret { status = false, message = ImageErrorDetails };
                 }
             }
             obj.Description = entityForm.Description;

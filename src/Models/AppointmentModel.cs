@@ -135,6 +135,7 @@ namespace DORNEVIO.Models
                         if (!isUpload)
                         {
                             result = "Failed to upload image.";
+                            return new Ret { status = false, message = result };
                         }
                     }
 

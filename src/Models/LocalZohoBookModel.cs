@@ -18,11 +18,13 @@ namespace DORNEVIO.Models
         public Ret GetZohoAuthentication()
         {
             Ret res = new Ret();
-            // Any exception leaves status unset and is swallowed, so callers must check status.
+            // A successful read sets status; any exception leaves it unset and is swallowed, so
+            // callers must check status.
             try
             {
                 List<ZohoBooksEntity> dataList = db.ZohoAuthentication.ToList();
                 res.data = dataList;
+                res.status = true;
             }
             catch (Exception ex)
             {

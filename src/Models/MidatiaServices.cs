@@ -15,7 +15,7 @@ namespace DORNEVIO.Models
             string apiUrl = "https://crm.example/api/addLead.php";
 
             // Mapping object to request body
-            string jsonData = $"{{\"key\":\"{apiKey}\",\"fullname\":\"{FullName}\",\"mobile\":\"{Mobile}\",\"email\":\"{Email}\",\"service\":\"{ServiceName}\"}}";
+            string jsonData = JsonSerializer.Serialize(new { key = apiKey, fullname = FullName, mobile = Mobile, email = Email, service = ServiceName });
 
             using (HttpClient client = new HttpClient())
             {
@@ -41,7 +41,7 @@ namespace DORNEVIO.Models
             string apiUrl = "https://crm.example/api/updateLead.php";
 
             // Mapping object to request body
-            string jsonData = $"{{\"key\":\"{apiKey}\",\"fullname\":\"{FullName}\",\"mobile\":\"{Mobile}\",\"email\":\"{Email}\",\"service\":\"{ServiceName}\"}}";
+            string jsonData = JsonSerializer.Serialize(new { key = apiKey, fullname = FullName, mobile = Mobile, email = Email, service = ServiceName });
 
             using (HttpClient client = new HttpClient())
             {
@@ -66,7 +66,7 @@ namespace DORNEVIO.Models
             string apiUrl = "https://crm.example/api/addContact.php";
 
             // Mapping object to request body
-            string jsonData = $"{{\"key\":\"{apiKey}\",\"fullname\":\"{FullName}\",\"mobile\":\"{Mobile}\",\"email\":\"{Email}\",\"buildingno\":\"{BuildingNo}\"}}";
+            string jsonData = JsonSerializer.Serialize(new { key = apiKey, fullname = FullName, mobile = Mobile, email = Email, buildingno = BuildingNo });
 
             using (HttpClient client = new HttpClient())
             {
@@ -91,7 +91,7 @@ namespace DORNEVIO.Models
             string apiUrl = "https://crm.example/api/updateContact.php";
 
             // Mapping object to request body
-            string jsonData = $"{{\"key\":\"{apiKey}\",\"fullname\":\"{FullName}\",\"mobile\":\"{Mobile}\",\"email\":\"{Email}\",\"buildingno\":\"{BuildingNo}\"}}";
+            string jsonData = JsonSerializer.Serialize(new { key = apiKey, fullname = FullName, mobile = Mobile, email = Email, buildingno = BuildingNo });
 
             using (HttpClient client = new HttpClient())
             {

@@ -67,6 +67,8 @@ namespace DORNEVIO.Models
                     Img = Path.GetFileNameWithoutExtension(profilephoto.Image.FileName.ToString()) + "_Offer" + profilephoto.Id.ToString();
                     var profilePhotoPath = Path.GetFullPath(@"Uploads/Offer/" + Img + profilePhotoExtension).Replace("~\\", "");
                     var profilePhotoUploadCompleted = commonLogic.upload(profilephoto.Image, profilePhotoPath, false);
+                    if (!profilePhotoUploadCompleted)
+                        return new Ret { status = false, message = FailedSaveMessage() };
 
                 }
 

@@ -62,7 +62,7 @@ namespace DORNEVIO.Models
                     userEntity.Email = entity.Email;
                     userEntity.Gender = entity.Gender;
                     userEntity.GroupId = 7;
-                    userEntity.Password = CommonLogic.Encrypt("Test@123"); //For AROHSAPP page default password is 'Test@123'
+                    userEntity.Password = CommonLogic.Encrypt(CommonLogic.Settings["Users:DefaultPassword"]); //For AROHSAPP page the default password is the Users:DefaultPassword setting
                     userEntity.Mobile = entity.Mobile;
                     userEntity.DOB = entity.DOB;
                     userEntity.RoleId = entity.RoleId;
@@ -176,17 +176,17 @@ namespace DORNEVIO.Models
                     smsbody = "Dear " + res.UserName + ",\n" +
                     "Your profile is created with following credentials: \n" +
                     "username: " + CommonLogic.DecryptStringFromBytes(Convert.FromBase64String((email) ?? mobile)) + "\n" +
-                    "password: Test@123\n" +
+                    "password: " + CommonLogic.Settings["Users:DefaultPassword"] + "\n" +
                     "Please click on the below link to login to the portal &update your profile details\n" +
                     "Link: " + settings.HOME_URL + " \n" +
                     "From Renvovan";
                     smsbodyAr = ((string.IsNullOrEmpty(res.Gender) || res.Gender == "Male") ? "عزيزي : " : "عزيزتي : ") + res.UserArabicName +
                         "\r\nتم انشاء ملف التعريف الخاص بك مع بيانات الاعتماد التالية :" +
                     "\r\nاسم المستخدم: " + CommonLogic.DecryptStringFromBytes(Convert.FromBase64String((email) ?? mobile)) +
-                    "\r\nكلمة المرور : Test@123 " +
+                    "\r\nكلمة المرور : " + CommonLogic.Settings["Users:DefaultPassword"] + " " +
                     "\r\nيرجى النقر على الرابط أدناه لتسجيل الدخول إلى البوابة " +
                     "\r\n" + settings.HOME_URL;
-                    SaveNotifications("Patient Registration", smsbody, $"New profile is created with patient name : {res.UserName}  mobile no : {CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(mobile))}.", entity.UserId);
+                    SaveNotifications("Patient Registration", smsbody, $"New profile is created with patient name : {res.UserName}  mobile no : {(mobile == null ? "" : CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(mobile)))}.", entity.UserId);
                     if (!string.IsNullOrEmpty(mobile))
                     {
                         WhatsappModel.SendToWhatsapp((mobile) == null ? "" : CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(mobile)), smsbody);
@@ -401,7 +401,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var data = db.Users.Where(x => x.RoleId == 6 && x.Status != "InActive").ToList();
+                var data = db.Users.Where(x => x.RoleId == 5 && x.Status != "InActive").ToList();
                 if (data == null)
                 {
                     return new Ret()
@@ -443,7 +443,7 @@ namespace DORNEVIO.Models
                     thread.Priority = ThreadPriority.Highest;
                     thread.Start();
                 }
-                SaveNotifications("Patient Registration", "Your profile is created successfully & login credentials sent to your registered Email.", $"New profile is created with patient name : {res.UserName} and mobile no : {CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(res.Mobile))}.", Id);
+                SaveNotifications("Patient Registration", "Your profile is created successfully & login credentials sent to your registered Email.", $"New profile is created with patient name : {res.UserName} and mobile no : {(res.Mobile == null ? "" : CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(res.Mobile)))}.", Id);
                 return new Ret()
                 {
                     status = true,
@@ -470,7 +470,7 @@ namespace DORNEVIO.Models
             body += br;
             body += "Your profile is created with following credentials:" + br;
             body += "username: " + CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(Email)) + br;
-            body += "password: Test@123" + br;
+            body += "password: " + CommonLogic.Settings["Users:DefaultPassword"] + br;
             body += "Please click on the below link to login to the portal & update your profile details" + br;
             body += "Link: " + settings.HOME_URL + br + br;
             body += br;
@@ -579,6 +579,7 @@ namespace DORNEVIO.Models
                     if (uploaded == false)
                     {
                         ret = "Failed to upload image.";
+                        return new Ret() { status = false, message = ret };
                     }
 
                 }
@@ -796,7 +797,7 @@ namespace DORNEVIO.Models
                     {
                         UserEntity userEntity = new UserEntity();
                         userEntity.UserName = entity.UserName;
-                        userEntity.Password = CommonLogic.Encrypt("Test@123"); //For AROHSAPP page default password is 'Test@123'
+                        userEntity.Password = CommonLogic.Encrypt(CommonLogic.Settings["Users:DefaultPassword"]); //For AROHSAPP page the default password is the Users:DefaultPassword setting
                         userEntity.Email = entity.Email;
                         userEntity.Mobile = entity.Mobile;
                         userEntity.DOB = entity.DOB;
@@ -846,7 +847,7 @@ namespace DORNEVIO.Models
                             thread.Priority = ThreadPriority.Highest;
                             thread.Start();
                         }
-                        SaveNotifications("Patient Registration", "Your profile is created successfully", "New profile is created with user name : " + entity.UserName, entity.UserId, "");
+                        SaveNotifications("Patient Registration", "Your profile is created successfully", "New profile is created with user name : " + entity.UserName, userEntity.UserId, "");
 
                         //////SMS
                         CommonLogic APIRequestController = new CommonLogic();

@@ -53,7 +53,7 @@ namespace DORNEVIO.Models
         {
             try
             {
-                var code = db.Portfolio.OrderByDescending(x => x.PortfolioId).Select(x => x.PortfolioCode).FirstOrDefault();
+                var code = db.Portfolio.Where(x => System.Text.RegularExpressions.Regex.IsMatch(x.PortfolioCode, "^P[0-9]+$")).OrderByDescending(x => x.PortfolioId).Select(x => x.PortfolioCode).FirstOrDefault();
 
                 int val = 0;
                 if (code != null)
@@ -116,6 +116,8 @@ namespace DORNEVIO.Models
                     imgName = Path.GetFileNameWithoutExtension(profilephoto.Image.FileName.ToString()) + "_portfolio" + profilephoto.Id.ToString();
                     var filepath = Path.GetFullPath("Uploads/Portfolio/" + imgName + ext).Replace("~\\", "");
                     var isUploaded = cm.upload(profilephoto.Image, filepath, false);
+                    if (!isUploaded)
+                        return new Ret { status = false, message = FailedSaveMessage() };
                 }
                 var portfolio = db.Portfolio.Where(x => x.PortfolioId == profilephoto.Id).FirstOrDefault();
                 portfolio.Image = imgName + ext.ToString();

@@ -158,12 +158,12 @@ namespace DORNEVIO.Models
                     FinalPrice = packageServiceItem.FinalPrice,
                     Discount = packageServiceItem.Discount,
                     AdjustmentPrice = packageServiceItem.AdjustmentPrice ?? 0,
-                    CorFinalPrice = (packageServiceItem.CorporatePricePerVisit == 0 || packageServiceItem.CorporatePricePerVisit == null ? packageServiceItem.NonCorporatePricePerVisit * packageServiceItem.PackageVisits : packageServiceItem.CorporatePricePerVisit * packageServiceItem.PackageVisits) - ((((packageServiceItem.CorporatePricePerVisit == 0 || packageServiceItem.CorporatePricePerVisit == null ? packageServiceItem.NonCorporatePricePerVisit * packageServiceItem.PackageVisits : packageServiceItem.CorporatePricePerVisit * packageServiceItem.PackageVisits) * packageServiceItem.Discount) ?? 0) / 100 + packageServiceItem.AdjustmentPrice ?? 0),
+                    CorFinalPrice = (packageServiceItem.CorporatePricePerVisit == 0 || packageServiceItem.CorporatePricePerVisit == null ? packageServiceItem.NonCorporatePricePerVisit * packageServiceItem.PackageVisits : packageServiceItem.CorporatePricePerVisit * packageServiceItem.PackageVisits) - ((((packageServiceItem.CorporatePricePerVisit == 0 || packageServiceItem.CorporatePricePerVisit == null ? packageServiceItem.NonCorporatePricePerVisit * packageServiceItem.PackageVisits : packageServiceItem.CorporatePricePerVisit * packageServiceItem.PackageVisits) * packageServiceItem.Discount) ?? 0) / 100 + (packageServiceItem.AdjustmentPrice ?? 0)),
                 });
 
                 discount = packageServiceItem.Discount ?? 0;
                 adjustmentaPrice = packageServiceItem.AdjustmentPrice ?? 0;
-                corPricePerVisit = (decimal)(packageServiceItem.CorporatePricePerVisit == 0 || packageServiceItem.CorporatePricePerVisit == null ? packageServiceItem.NonCorporatePricePerVisit : packageServiceItem.CorporatePricePerVisit);
+                corPricePerVisit = (packageServiceItem.CorporatePricePerVisit == 0 || packageServiceItem.CorporatePricePerVisit == null ? packageServiceItem.NonCorporatePricePerVisit : packageServiceItem.CorporatePricePerVisit) ?? 0;
                 nonCorPricePerVisit = packageServiceItem.NonCorporatePricePerVisit ?? 0;
                 corPrice = corPrice + ((decimal)packageServiceItem.PackageVisits * corPricePerVisit - (((decimal)packageServiceItem.PackageVisits * corPricePerVisit * discount / 100) + adjustmentaPrice));
                 nonCorPrice = nonCorPrice + ((decimal)packageServiceItem.PackageVisits * nonCorPricePerVisit - (((decimal)packageServiceItem.PackageVisits * nonCorPricePerVisit * discount / 100) + adjustmentaPrice));
@@ -401,6 +401,8 @@ namespace DORNEVIO.Models
                     PhotoPath = Path.GetFileNameWithoutExtension(profilephoto.Image.FileName.ToString()) + "_service" + profilephoto.Id.ToString();
                     string imagepath = Path.GetFullPath("Uploads/Service/" + PhotoPath + extension).Replace("~\\", "");
                     var status = ts.upload(profilephoto.Image, imagepath, false);
+                    if (!status)
+                        return new Ret { status = false, message = FailedSaveMessage() };
                 }
                
                 var model = db.Service.Where(x => x.ServiceId == profilephoto.Id).FirstOrDefault();

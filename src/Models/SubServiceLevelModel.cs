@@ -72,21 +72,20 @@ namespace DORNEVIO.Models
             }
         }
         /// <summary>
-        /// Builds the next code from the row with the highest SubServiceLevelId, e.g. "S007" gives
-        /// "S008". With no rows, or a null latest code, it gives "S000".
+        /// Builds the next code from the row with the highest SubServiceLevelId among those whose
+        /// code is "S" and digits, e.g. "S007" gives "S008". With no such row it gives "S000".
         /// </summary>
         public string GenerateSubsServiceCode()
         {
             try
             {
-                // Sorts by Id rather than by code, so the most recently inserted row decides the
-                // sequence.
-                var lastservicecode = db.SubServiceLevel.OrderByDescending(x => x.SubServiceLevelId).Select(x => x.ServiceSubLevelCode).FirstOrDefault();
+                // Sorts by Id rather than by code, so the most recently inserted row whose code has
+                // the "S" and digits form decides the sequence.
+                var lastservicecode = db.SubServiceLevel.Where(x => System.Text.RegularExpressions.Regex.IsMatch(x.ServiceSubLevelCode, "^S[0-9]+$")).OrderByDescending(x => x.SubServiceLevelId).Select(x => x.ServiceSubLevelCode).FirstOrDefault();
                 int newcodeincrement = 0;
                 if (lastservicecode != null)
                 {
-                    // "S012" splits into "" and "012". A code without an "S" leaves no second
-                    // part, and the exception is caught.
+                    // "S012" splits into "" and "012".
                     var lastestrow = lastservicecode.Split('S');
                     newcodeincrement += lastestrow != null ? Convert.ToInt32(lastestrow[1].ToString()) + 1 : 0;
                 }

@@ -21,7 +21,6 @@ namespace DORNEVIO.Models
                 if (entities.Any())
                 {
                     db.SupplyRequest.RemoveRange(entities);
-                    db.SaveChanges();
                 }
 
                 foreach (var a in collection.supplyRequestEntities)
@@ -159,7 +158,7 @@ namespace DORNEVIO.Models
                 var bookcode = db.SupplyRequest.Where(x => x.SupplyRequestId == Id).FirstOrDefault();
                 if (bookcode != null)
                 {
-                    bookcode.Status = "Approved";
+                    bookcode.Status = Status;
                     bookcode.ApprovedDate = DateTime.Now;
                     bookcode.ApprovedBy = jwData.UserId;
                     db.SaveChanges();

@@ -32,10 +32,10 @@ namespace DORNEVIO.Models
                     .Select(vacGroup => vacGroup.OrderByDescending(v => v.Id).FirstOrDefault())
                     .ToList();
 
-                // For each user this keeps only the row with the highest Id. Status becomes
-                // Inactive only when that single row's status is Inactive.
+                // The Inactive rows in force today: started, and ending today or later or not
+                // ended (no end date). For each user this keeps the row with the highest Id.
                 var latestStatus = db.ClinicianVacation
-                    .Where(vac => DateTime.Now.Date >= vac.FromDate.Date || DateTime.Now.Date <= vac.ToDate.Date && vac.ToDate.Date != Convert.ToDateTime("0001-01-01") && vac.status == "Inactive")
+                    .Where(vac => DateTime.Now.Date >= vac.FromDate.Date && (DateTime.Now.Date <= vac.ToDate.Date || vac.ToDate.Date == Convert.ToDateTime("0001-01-01")) && vac.status == "Inactive")
                     .GroupBy(vac => vac.UserId)
                     .Select(vacGroup => vacGroup.OrderByDescending(v => v.Id).FirstOrDefault())
                     .ToList();
@@ -52,13 +52,13 @@ namespace DORNEVIO.Models
                     from employmentType in eg.DefaultIfEmpty()
                     join g in db.Location on (x != null && x.LocationId != null ? x.LocationId.Value : 0) equals g.LocationId into lg
                     from location in lg.DefaultIfEmpty()
-                    join i in db.City on (x != null && x.LocationId != null ? Convert.ToInt32(location.City) : 0) equals i.Id into cg2
+                    join i in db.City on (x != null && x.LocationId != null && location != null ? Convert.ToInt32(location.City) : 0) equals i.Id into cg2
                     from city in cg2.DefaultIfEmpty()
                     let latestStatus1 = latestStatus.FirstOrDefault(v => v.UserId == a.UserId)
                     select new
                     {
                         // Status gives priority to a current OnVacation row, then to an Inactive
-                        // latest row, and otherwise reports Active. StatusWithVac falls back to
+                        // row in force, and otherwise reports Active. StatusWithVac falls back to
                         // the user's own Status. UserTypeName is empty for role ids 14, 6, 7, 8
                         // and 9, even though the filter above admits them.
                         UserId = a.UserId,
@@ -114,7 +114,7 @@ namespace DORNEVIO.Models
                              {
                                  UserId = y.a.UserId,
                                  FromDate = y.a.FromDate,
-                                 ToDate = y.a.ToDate.ToString() == "0001-01-01" ? "" : y.a.ToDate.ToString("yyyy-MM-dd"),
+                                 ToDate = y.a.ToDate.ToString("yyyy-MM-dd") == "0001-01-01" ? "" : y.a.ToDate.ToString("yyyy-MM-dd"),
                                  status = y.a.status
                              }).ToList();
 
@@ -129,7 +129,7 @@ namespace DORNEVIO.Models
                              {
                                  UserId = y.b.UserId,
                                  FromDate = y.a.FromDate,
-                                 ToDate = y.a.ToDate.ToString() == "0001-01-01" ? "" : y.a.ToDate.ToString("yyyy-MM-dd"),
+                                 ToDate = y.a.ToDate.ToString("yyyy-MM-dd") == "0001-01-01" ? "" : y.a.ToDate.ToString("yyyy-MM-dd"),
                                  PaymentType = y.a.PaymentType,
                                  CostPerHour = y.a.CostPerHour,
                                  OHPerHoure = y.a.CostType == "Over Head Charges" ? y.a.CostPerHour : (decimal?)0,

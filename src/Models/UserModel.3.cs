@@ -30,7 +30,7 @@ namespace DORNEVIO.Models
             tempDate += breakLine;
             tempDate += "Your profile is created with following credentials:" + breakLine;
             tempDate += "username: " + CommonLogic.DecryptStringFromBytes(Convert.FromBase64String(Email)) + breakLine;
-            tempDate += "password: Test@123" + breakLine;
+            tempDate += "password: " + CommonLogic.Settings["Users:DefaultPassword"] + breakLine;
             tempDate += "Please click on the below link to to login to the portal:" + breakLine;
             tempDate += "Link: " + liveUrls.HOME_URL + breakLine + breakLine;
             tempDate += breakLine;
@@ -116,6 +116,8 @@ namespace DORNEVIO.Models
                     fileUrl = Path.GetFileNameWithoutExtension(profilephoto.Image.FileName.ToString()) + "_User" + profilephoto.Id.ToString();
                     string picpath = Path.GetFullPath("Uploads/User/" + fileUrl + ext).Replace("~\\", "");
                     bool st = log.upload(profilephoto.Image, picpath, false);
+                    if (!st)
+                        return new Ret { status = false, message = FailedSaveMessage() };
                 }
                 UserEntity entity = db.Users.Where(x => x.UserId == profilephoto.Id).FirstOrDefault();
                 entity.Image = fileUrl + ext.ToString();
@@ -193,6 +195,8 @@ namespace DORNEVIO.Models
                     string path = Path.GetFullPath("Uploads/Whatsapp/" + filename + ext).Replace("~\\", "");
                     picOutPath = Path.GetFullPath("Uploads/Whatsapp/").Replace("~\\", "");
                     bool st = log.upload(profilephoto.Document, path, false);
+                    if (!st)
+                        return new Ret { status = false, message = FailedSaveMessage() };
                 }
                 
                 return new Ret
@@ -388,7 +392,7 @@ namespace DORNEVIO.Models
                     WriteIndented = false
                 });
                 string message = "";
-                ClinicianVacation _lastInactive = db.ClinicianVacation.Where(x => x.UserId == entity.UserId && x.status != "OnVacation" && x.Id != entity.Id).OrderBy(x => x.Id).FirstOrDefault();
+                ClinicianVacation _lastInactive = db.ClinicianVacation.Where(x => x.UserId == entity.UserId && x.status != "OnVacation" && x.Id != entity.Id).OrderByDescending(x => x.Id).FirstOrDefault();
 
                 ClinicianVacation _exists = db.ClinicianVacation.Where(x => x.UserId == entity.UserId && x.status != "OnVacation").OrderByDescending(x => x.Id).FirstOrDefault();
                 ClinicianVacation _idExists = db.ClinicianVacation.Where(x => x.Id == entity.Id).FirstOrDefault();

@@ -39,7 +39,6 @@ namespace DORNEVIO.Models
                                 {
                                     a.UserId,
                                     a.Email,
-                                    a.Password,
                                     a.Mobile,
                                     a.DOB,
                                     a.RoleId,

@@ -95,6 +95,7 @@ namespace DORNEVIO.Models
                     if (!isUploaded)
                     {
                         error = "Failed to upload image.";
+                        return new Ret { status = false, message = error };
                     }
                 }
                 #endregion

@@ -33,7 +33,7 @@ namespace DORNEVIO.Models
                 user.GroupId = entity.GroupId;
                 if (entity.UserId == 0)
                 {
-                    user.Password = CommonLogic.Encrypt("Test@123");
+                    user.Password = CommonLogic.Encrypt(CommonLogic.Settings["Users:DefaultPassword"]);
                     user.Status = "Active";
                     user.AddedBy = jwtData.UserId;
                     user.CreatedDate = DateTime.Now;

@@ -49,6 +49,21 @@ namespace DORNEVIO.Tests
             return JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement;
         }
 
+        /// <summary>
+        /// Stands a folder where an upload under Uploads/FOLDER would write NAME (by default each
+        /// yyyyMMddHHmmss.txt name of the next ten seconds, from a second no file has used yet), so
+        /// that writing the file fails.
+        /// </summary>
+        public static IDisposable Block(string folder, string name = null)
+        {
+            if (name == null) Thread.Sleep(1000 - DateTime.Now.Millisecond);
+            var paths = (name != null ? new[] { name } : Enumerable.Range(0, 10).Select(s => DateTime.Now.AddSeconds(s).ToString("yyyyMMddHHmmss") + ".txt"))
+                .Select(n => Path.GetFullPath("Uploads/" + folder + "/" + n)).ToList();
+            paths.ForEach(p => Directory.CreateDirectory(p));
+            return new Unblock(() => paths.ForEach(p => Directory.Delete(p)));
+        }
+        private sealed record Unblock(Action Dispose) : IDisposable { void IDisposable.Dispose() => Dispose(); }
+
         /// <summary>A name no other test or run has used.</summary>
         public static string Unique(string prefix) => prefix + "-" + Guid.NewGuid().ToString("N")[..8];
 

@@ -39,7 +39,8 @@ namespace DORNEVIO.Tests
             var patient = Api.NewUser(5).UserId;
             var id = Book(patient, new { Address = "Street 1", AppointmentCost = 150m });
 
-            var info = api.Post("Appointment/GetById", new { Id = id }, null).Data();
+            Assert.True(api.Post("Appointment/GetById", new { Id = id }, null).Get("IstokenExpired").GetBoolean());
+            var info = api.Post("Appointment/GetById", new { Id = id }).Data();
             Assert.Equal(patient, info.Get("PatientId").GetInt32());
             Assert.Equal("Street 1", info.Str("Address"));
             Assert.Equal(150m, info.Get("AppointmentCost").GetDecimal());
@@ -136,9 +137,10 @@ namespace DORNEVIO.Tests
             Assert.Contains(today, todays);
             Assert.DoesNotContain(later, todays);
 
-            Assert.Equal("patient@example.com", api.Post("Appointment/FetchMobileEmail", new { Id = patient }, null).Str("data"));
+            Assert.Equal("patient@example.com", api.Post("Appointment/FetchMobileEmail", new { Id = patient }).Str("data"));
+            Assert.Null(api.Post("Appointment/FetchMobileEmail", new { Id = patient }, null).Str("data"));
 
-            var missing = api.Post("Appointment/GetById", new { Id = int.MaxValue }, null);
+            var missing = api.Post("Appointment/GetById", new { Id = int.MaxValue });
             Assert.False(missing.Ok());
             Assert.False(api.Post("Appointment/GetPerticularAppointmentDetails", new { Id = int.MaxValue }).Ok());
         }
@@ -166,6 +168,8 @@ namespace DORNEVIO.Tests
             Assert.Equal(new[] { others }, list(5, otherPatient));
             Assert.Empty(list(5, clinician));
             Assert.Empty(list(6, patient));
+            // A list asked for with no role fails, and the reply says why.
+            Assert.Contains("Nullable object must have a value.", api.Post("Appointment/GetAll", new { RoleId = (int?)null, UserId = patient }).Str("Message"));
 
             // GetAllNew takes the role from the user's own row.
             Assert.Equal(new[] { assigned }, Ids(api.Post("Appointment/GetAllNew", new { Id = clinician })));

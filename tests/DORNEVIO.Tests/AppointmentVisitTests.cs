@@ -137,7 +137,7 @@ namespace DORNEVIO.Tests
 
             Assert.True(api.Post("Appointment/MarkAsCompletedById", new { AppointmentId = id, ClinicianId = clinician, OutTime = Day + " 11:25", Status = "Completed" }).Ok());
             a = Read(id);
-            Assert.Equal(("Completed", "Yes", Day + " 11:25"), (a.Status, a.IsMarkAsCompleted, a.OutTime));
+            Assert.Equal(("Completed", "Yes", Day + " 10:28", Day + " 11:25"), (a.Status, a.IsMarkAsCompleted, a.InTime, a.OutTime));
 
             Assert.True(api.Post("Appointment/UpdateStatus", new { Id = id, Status = "Closed" }).Ok());
             Assert.Equal("Closed", Read(id).Status);

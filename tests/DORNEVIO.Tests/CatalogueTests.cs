@@ -71,6 +71,9 @@ namespace DORNEVIO.Tests
             Assert.Equal(int.Parse(first.Str("PortfolioCode")[1..]) + 1, int.Parse(second.Str("PortfolioCode")[1..]));
             var id = second.Get("PortfolioId").GetInt32();
             Assert.Equal(second.Str("PortfolioName"), api.Post("Portfolio/GetById", new { Id = id }).Data().Str("PortfolioName"));
+            // A code edited out of the P-number form is passed over by the numbering.
+            Assert.True(api.Post("Portfolio/Save", new { PortfolioId = id, PortfolioName = second.Str("PortfolioName"), PortfolioCode = "HOME" }).Ok());
+            Assert.Matches("^P[0-9]+$", NewPortfolio().Str("PortfolioCode"));
 
             var level = Api.Unique("level");
             api.Post("SubServiceLevel/Save", new { ServiceSubLevelName = level, PortfolioId = id, Status = "Active" });
@@ -88,9 +91,14 @@ namespace DORNEVIO.Tests
             var id = folder == "Portfolio" ? portfolio
                 : NewService(portfolio, new { ServiceName = Api.Unique("svc"), PortfolioId = portfolio, Type = "Service" }).Get("ServiceId").GetInt32();
             var bytes = Guid.NewGuid().ToByteArray();
-
-            var reply = api.PostForm(route, new Dictionary<string, object> { ["Id"] = id, ["Image"] = bytes });
+            var form = new Dictionary<string, object> { ["Id"] = id, ["Image"] = bytes };
             var stored = "Image" + suffix + id + ".txt";
+            Assert.True(api.PostForm(route, form, null).Get("IstokenExpired").GetBoolean());
+            using (Api.Block(folder, stored))
+                Assert.False(api.PostForm(route, form).Ok());
+            Assert.Null(api.Post(getRoute, new { Id = id }).Data().Str("Image"));
+
+            var reply = api.PostForm(route, form);
             Assert.Equal(stored, reply.Str("data"));
             Assert.Equal(bytes, File.ReadAllBytes(Path.GetFullPath("Uploads/" + folder + "/" + stored)));
             Assert.Equal(stored, api.Post(getRoute, new { Id = id }).Data().Str("Image"));
@@ -146,11 +154,17 @@ namespace DORNEVIO.Tests
             Assert.Equal("Package updated successfully", api.Post("Service/Save", new
             {
                 ServiceId = id, ServiceName = name, PortfolioId = pid, Type = "Package",
-                PackageServices = new[] { new { ServiceId = sid, ServiceName = service.Str("ServiceName"), PackageVisits = 1, NonCorporatePricePerVisit = 100 } }
+                PackageServices = new object[]
+                {
+                    new { ServiceId = sid, ServiceName = service.Str("ServiceName"), PackageVisits = 1, NonCorporatePricePerVisit = 100, Discount = 10 },
+                    new { ServiceId = 0, ServiceName = Api.Unique("unpriced"), PackageVisits = 1 },
+                }
             }).Str("message"));
             var after = api.Post("Service/GetById", new { Id = id }).Data();
-            Assert.Equal(sid, after.Get("PackageServices").EnumerateArray().Single().Get("ServiceId").GetInt32());
-            Assert.Equal(100, after.Get("NonCorporatePrice").GetDecimal());
+            Assert.Equal(2, after.Get("PackageServices").GetArrayLength());
+            // A discount with no adjustment price still comes off; a line without prices counts 0.
+            Assert.Equal(90, after.Get("PackageServices").Find("ServiceId", sid.ToString()).Get("CorFinalPrice").GetInt32());
+            Assert.Equal(90, after.Get("NonCorporatePrice").GetDecimal());
         }
 
         [Fact]
@@ -219,9 +233,9 @@ namespace DORNEVIO.Tests
             Assert.True(api.Post("SupplyRequest/Save", List("E"), token).Ok());
             var mine = Mine();
             Assert.Equal(new[] { "E", "C" }, mine.Select(x => x.Str("ItemCode")));
-            var approved = mine.Single(x => x.Str("ItemCode") == "C");
-            Assert.Equal("Approved", approved.Str("Status"));
-            Assert.Equal(1, approved.Get("ApprovedBy").GetInt32());
+            var rejected = mine.Single(x => x.Str("ItemCode") == "C");
+            Assert.Equal("Rejected", rejected.Str("Status"));
+            Assert.Equal(1, rejected.Get("ApprovedBy").GetInt32());
 
             var e = mine[0].Get("SupplyRequestId").GetInt32();
             Assert.True(api.Post("SupplyRequest/UpdateSupplyRequest", new { SupplyRequestId = e, ItemCode = "E", Quantity = 9 }, token).Ok());

@@ -108,6 +108,8 @@ namespace DORNEVIO.Tests
             var id = NewAppointment();
             var form = new Dictionary<string, object> { ["AppointmentId"] = id, ["Description"] = "scan", ["UploadFile"] = new byte[] { 1, 2, 3 } };
             Assert.False(api.PostForm("Appointment/" + save, form, token: null).Ok());
+            using (Api.Block(folder))
+                Assert.False(api.PostForm("Appointment/" + save, form).Ok());
             Assert.Empty(api.Post("Appointment/" + get, new { Id = id }).Data().EnumerateArray());
 
             Assert.True(api.PostForm("Appointment/" + save, form).Ok());
@@ -135,6 +137,13 @@ namespace DORNEVIO.Tests
             var second = api.Post("Appointment/GetEndorsementFile", new { Id = id }).Data().EnumerateArray().Single();
             Assert.Equal("second", second.Str("Description"));
             Assert.False(File.Exists(Path.GetFullPath("Uploads/Endorsement/" + first.Str("FileName"))));
+            Assert.Equal(new byte[] { 2 }, File.ReadAllBytes(Path.GetFullPath("Uploads/Endorsement/" + second.Str("FileName"))));
+
+            // A file that can't be written is refused and the endorsement in place stays.
+            Thread.Sleep(1100);
+            using (Api.Block("Endorsement"))
+                Assert.False(api.PostForm("Appointment/SaveEndorsementFile", new() { ["AppointmentId"] = id, ["Description"] = "third", ["UploadFile"] = new byte[] { 3 } }).Ok());
+            Assert.Equal("second", api.Post("Appointment/GetEndorsementFile", new { Id = id }).Data().EnumerateArray().Single().Str("Description"));
             Assert.Equal(new byte[] { 2 }, File.ReadAllBytes(Path.GetFullPath("Uploads/Endorsement/" + second.Str("FileName"))));
         }
 

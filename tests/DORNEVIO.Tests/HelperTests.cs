@@ -12,24 +12,38 @@ namespace DORNEVIO.Tests
         private readonly Api api;
         public HelperTests(Api api) => this.api = api;
 
-        [Fact]
-        public async Task ChatIsSavedBroadcastAndReadBackInBothDirectionsOldestFirst()
+        // A hub connection signed in as the user, with the first chat message of the test that reaches it.
+        private async Task<(HubConnection hub, Task<JsonElement> first)> Listen(int userId, string text)
         {
             var received = new TaskCompletionSource<JsonElement>();
-            await using var hub = new HubConnectionBuilder()
+            var hub = new HubConnectionBuilder()
                 .WithUrl(new Uri(api.Server.BaseAddress, "chatHub"), o =>
                 {
                     o.HttpMessageHandlerFactory = _ => api.Server.CreateHandler();
                     o.Transports = HttpTransportType.LongPolling;
+                    o.AccessTokenProvider = () => Task.FromResult(Api.Token(userId));
                 })
                 .Build();
-            var text = Api.Unique("hello");
-            hub.On<JsonElement>("ReceiveChat", chat => { if (chat.Str("Message") == text) received.TrySetResult(chat); });
+            hub.On<JsonElement>("ReceiveChat", chat => { if (chat.Str("Message").StartsWith(text)) received.TrySetResult(chat); });
             await hub.StartAsync();
+            return (hub, received.Task.WaitAsync(TimeSpan.FromSeconds(20)));
+        }
+
+        [Fact]
+        public async Task ChatIsSavedSentToItsTwoUsersAndReadBackInBothDirectionsOldestFirst()
+        {
+            var text = Api.Unique("hello");
+            var (receiver, toReceiver) = await Listen(902, text);
+            var (sender, toSender) = await Listen(901, text);
+            var (other, toOther) = await Listen(905, text);
 
             Assert.True(api.Post("Chat/Save", new { SenderId = 901, ReceiverId = 902, Message = text }).Ok());
-            var broadcast = await received.Task.WaitAsync(TimeSpan.FromSeconds(20));
-            Assert.Equal(902, broadcast.Get("ReceiverId").GetInt32());
+            Assert.Equal(902, (await toReceiver).Get("ReceiverId").GetInt32());
+            Assert.Equal(text, (await toSender).Str("Message"));
+            // Messages reach a connection in order: the first the third user gets is its own.
+            Assert.True(api.Post("Chat/Save", new { SenderId = 901, ReceiverId = 905, Message = text + "-other" }).Ok());
+            Assert.Equal(text + "-other", (await toOther).Str("Message"));
+            foreach (var hub in new[] { receiver, sender, other }) await hub.DisposeAsync();
 
             api.Post("Chat/Save", new { SenderId = 902, ReceiverId = 901, Message = text + "-reply" });
             var chat = api.Post("Chat/GetChat", new { SenderId = 901, ReceiverId = 902 }).Data().EnumerateArray()

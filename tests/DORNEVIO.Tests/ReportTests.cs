@@ -51,6 +51,8 @@ namespace DORNEVIO.Tests
         public void InvoiceWritesThePdfOfTheAppointment()
         {
             var (id, patient, service) = Booking("Confirmed");
+            Assert.True(api.Post("Report/Invoice", new { Id = id, InvoiceDate = "2026-12-21T00:00:00" }, null).Get("IstokenExpired").GetBoolean());
+            Assert.Null(Appointment(id).InvoiceNumber);
             var reply = api.Post("Report/Invoice", new { Id = id, InvoiceDate = "2026-12-21T00:00:00" });
             Assert.True(reply.Ok());
 
@@ -66,6 +68,7 @@ namespace DORNEVIO.Tests
         public void PreviewInvoiceAnswersAPng()
         {
             var (id, _, _) = Booking("Confirmed");
+            Assert.Equal("", api.Post("Report/PreviewInvoice", new { Id = id }, null).Str("data"));
             var png = Convert.FromBase64String(api.Post("Report/PreviewInvoice", new { Id = id }).Str("data"));
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
             Assert.Null(Appointment(id).InvoiceNumber);
@@ -78,6 +81,9 @@ namespace DORNEVIO.Tests
             using (var db = new DornevioDbContext()) { db.Users.Add(clinician); db.SaveChanges(); }
             var (id, patient, service) = Booking("WaitList", clinicianId: clinician.UserId);
 
+            File.Delete("Uploads/Reports/BookingHistory_" + id + ".pdf");
+            Assert.False(api.Post("Report/BookingSummary", new { Id = id }, null).Ok());
+            Assert.False(File.Exists("Uploads/Reports/BookingHistory_" + id + ".pdf"));
             Assert.True(api.Post("Report/BookingSummary", new { Id = id }).Ok());
             var text = PdfText("BookingHistory_" + id + ".pdf");
             Assert.Contains(patient, text);

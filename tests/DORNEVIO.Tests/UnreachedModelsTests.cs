@@ -19,11 +19,13 @@ namespace DORNEVIO.Tests
         {
             var name = Api.Unique("ambulance");
             var saved = (AmbulanceEntity)new AmbulanceModel().Save(new AmbulanceEntity { Name = name, Year = 2020 }, admin).data;
-            Assert.Equal(name, ((AmbulanceEntity)new AmbulanceModel().GetById(saved.AmbulanceId).data).Name);
+            var created = (AmbulanceEntity)new AmbulanceModel().GetById(saved.AmbulanceId).data;
+            Assert.Equal(name, created.Name);
 
             var updated = new AmbulanceModel().Save(new AmbulanceEntity { AmbulanceId = saved.AmbulanceId, Name = name + "-2", Year = 2021 }, admin);
             Assert.Equal("Ambulance updated successfully", updated.message);
-            Assert.Equal(name + "-2", ((AmbulanceEntity)new AmbulanceModel().GetById(saved.AmbulanceId).data).Name);
+            var read = (AmbulanceEntity)new AmbulanceModel().GetById(saved.AmbulanceId).data;
+            Assert.Equal((name + "-2", created.CreatedDate), (read.Name, read.CreatedDate));
         }
 
         [Fact]

@@ -160,6 +160,34 @@ namespace DORNEVIO.Tests
         }
 
         [Fact]
+        public void ANewStatusClosesTheLatestAndTheClinicianListShowsTheStatusInForce()
+        {
+            int id = NewClinician(), elsewhere = NewClinician();
+            string Day(int days) => DateTime.Today.AddDays(days).ToString("yyyy-MM-dd");
+            JsonElement Status(string status, int from, int? to = null) =>
+                api.Post("User/Vacation", to == null ? new { UserId = id, FromDate = Day(from), status } : new { UserId = id, FromDate = Day(from), ToDate = Day(to.Value), status });
+            Assert.True(Status("Inactive", -20).Ok());
+            Assert.True(Status("Active", -10).Ok());
+            Assert.True(Status("Inactive", -5).Ok());
+            Assert.True(Status("OnVacation", -3, -2).Ok());
+            Assert.Equal("The Inactive status is already set to " + DateTime.Today.AddDays(-5).ToString("dd.MM.yyyy"), Status("Inactive", -1).Str("message"));
+
+            var rows = api.Post("User/GetVacation", new { Id = id }).Data().EnumerateArray().Select(x => x.Str("ToDate")[..10]).ToList();
+            Assert.Equal(new[] { Day(-11), Day(-6), "0001-01-01", Day(-2) }, rows);
+
+            // A clinician whose location is gone does not empty the list.
+            using (var db = new DornevioDbContext())
+            {
+                db.ClinicianDetails.Single(x => x.UserId == elsewhere).LocationId = int.MaxValue;
+                db.SaveChanges();
+            }
+            var all = api.Post("User/ClinicianGetAll").Data();
+            Assert.Equal("Inactive", all.Get("user").Find("UserId", id.ToString()).Str("Status"));
+            Assert.Equal("", all.Get("user").Find("UserId", elsewhere.ToString()).Str("Location"));
+            Assert.Equal(new[] { Day(-11), Day(-6), "", Day(-2) }, all.Get("vacation").EnumerateArray().Where(x => x.Get("UserId").GetInt32() == id).OrderBy(x => x.Str("FromDate")).Select(x => x.Str("ToDate")));
+        }
+
+        [Fact]
         public void AClinicianWithAppointmentsIsNotDeletedAndOneWithoutIsDeletedAndLogged()
         {
             int busy = NewClinician(), free = NewClinician(null, NewPortfolio());
@@ -172,8 +200,9 @@ namespace DORNEVIO.Tests
             var after = api.Post("User/ClinicianGetById", new { Id = free }).Data();
             Assert.Equal(JsonValueKind.Null, after.Get("data").ValueKind);
             Assert.Empty(after.Get("lt").EnumerateArray());
-            Assert.Contains(api.Post("User/GetClinicianAuditLog").Data().EnumerateArray(),
-                x => x.Str("ActionType") == "User is Deleted" && x.Str("Log").Contains("\"UserId\":" + free + ","));
+            var deleted = api.Post("User/GetClinicianAuditLog").Data().EnumerateArray()
+                .Single(x => x.Str("ActionType") == "User is Deleted" && x.Str("Log").Contains("\"UserId\":" + free + ","));
+            Assert.DoesNotContain("\"Password\"", deleted.Str("Log"));
         }
 
         [Fact]
@@ -194,13 +223,19 @@ namespace DORNEVIO.Tests
             int id = NewClinician();
             Assert.True(api.Post("User/UpdateUserProfile", new { UserId = id, UserName = "Renamed", DOB = "1980-02-03", Gender = "Male" }, Api.Token(id)).Ok());
             Assert.Equal("You accepted terms and conditions", api.Post("User/UpdateTermsCondStatus", new { UserId = id, TermsCondStatus = "Accepted" }, null).Str("message"));
-            var photo = api.PostForm("User/AddProfilePhoto", new() { ["Id"] = id, ["Image"] = new byte[] { 1, 2, 3 } });
+            var form = new Dictionary<string, object> { ["Id"] = id, ["Image"] = new byte[] { 1, 2, 3 } };
+            Assert.False(api.PostForm("User/AddProfilePhoto", form, null).Ok());
+            using (Api.Block("User", "Image_User" + id + ".txt"))
+                Assert.False(api.PostForm("User/AddProfilePhoto", form).Ok());
+            Assert.Null(api.Post("User/GetById", new { Id = id }).Data().Str("Image"));
+            var photo = api.PostForm("User/AddProfilePhoto", form);
             Assert.Equal("Image_User" + id + ".txt", photo.Str("data"));
 
             var user = api.Post("User/GetById", new { Id = id }).Data();
             Assert.Equal(("Renamed", "1980-02-03", "Male", "Accepted", "Image_User" + id + ".txt"),
                 (user.Str("UserName"), user.Str("DOB"), user.Str("Gender"), user.Str("TermsCondStatus"), user.Str("Image")));
-            var path = api.Post("User/GetProfilePhoto", new { Id = id }, null).Str("data");
+            Assert.Null(api.Post("User/GetProfilePhoto", new { Id = id }, null).Str("data"));
+            var path = api.Post("User/GetProfilePhoto", new { Id = id }).Str("data");
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(path));
 
             Assert.False(api.Post("User/UpdateTermsCondStatus", new { UserId = int.MaxValue, TermsCondStatus = "Accepted" }, null).Ok());
@@ -210,6 +245,8 @@ namespace DORNEVIO.Tests
         public void QualificationDocumentsAreSavedListedAndDeleted()
         {
             int id = NewClinician();
+            using (Api.Block("ClinicianQualificationDocs"))
+                Assert.False(api.PostForm("User/SaveQualificationDocuments", new() { ["UserId"] = id, ["Description"] = "Diploma", ["File"] = new byte[] { 7 } }).Ok());
             Assert.True(api.PostForm("User/SaveQualificationDocuments", new() { ["UserId"] = id, ["Description"] = "Diploma", ["File"] = new byte[] { 7 } }).Ok());
             var doc = api.Post("User/GetQualificationDocuments", new { Id = id }).Data().EnumerateArray().Single();
             Assert.Equal("Diploma", doc.Str("Description"));
@@ -226,7 +263,9 @@ namespace DORNEVIO.Tests
         public void AWhatsappDocumentIsUploaded()
         {
             if (File.Exists("Uploads/Whatsapp/Document.txt")) File.Delete("Uploads/Whatsapp/Document.txt");
-            var reply = api.PostForm("User/UploadWhatsappDocs", new() { ["Document"] = new byte[] { 9 } }, null);
+            Assert.False(api.PostForm("User/UploadWhatsappDocs", new() { ["Document"] = new byte[] { 9 } }, null).Ok());
+            Assert.False(File.Exists("Uploads/Whatsapp/Document.txt"));
+            var reply = api.PostForm("User/UploadWhatsappDocs", new() { ["Document"] = new byte[] { 9 } });
             Assert.Equal("Document.txt", reply.Data().Str("doc"));
             Assert.True(File.Exists(Path.Combine(reply.Data().Str("path"), "Document.txt")));
         }
