@@ -52,14 +52,14 @@ namespace DORNEVIO.Tests
         /// <summary>
         /// Stands a folder where an upload under Uploads/FOLDER would write NAME (by default each
         /// yyyyMMddHHmmss.txt name of the next ten seconds, from a second no file has used yet), so
-        /// that writing the file fails.
+        /// that writing the file fails. A file an earlier run left there goes first.
         /// </summary>
         public static IDisposable Block(string folder, string name = null)
         {
             if (name == null) Thread.Sleep(1000 - DateTime.Now.Millisecond);
             var paths = (name != null ? new[] { name } : Enumerable.Range(0, 10).Select(s => DateTime.Now.AddSeconds(s).ToString("yyyyMMddHHmmss") + ".txt"))
                 .Select(n => Path.GetFullPath("Uploads/" + folder + "/" + n)).ToList();
-            paths.ForEach(p => Directory.CreateDirectory(p));
+            paths.ForEach(p => { if (File.Exists(p)) File.Delete(p); Directory.CreateDirectory(p); });
             return new Unblock(() => paths.ForEach(p => Directory.Delete(p)));
         }
         private sealed record Unblock(Action Dispose) : IDisposable { void IDisposable.Dispose() => Dispose(); }
