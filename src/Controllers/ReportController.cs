@@ -16,6 +16,14 @@ namespace DORNEVIO.Controllers
         MasterModel masterModel = new MasterModel();
         UserGroupsModel userGroupsModel = new UserGroupsModel();
         AppointmentModel appointmentModel = new AppointmentModel();
+
+        // The reply to a caller whose token is expired or invalid, or who has no access.
+        private IActionResult Refused(Ret tokenData, Ret res)
+        {
+            Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
+            return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
+        }
+
         [HttpPost]
         [Route("Invoice")]
         public IActionResult InvoiceReport(InvoiceEntity entity)
@@ -28,10 +36,7 @@ namespace DORNEVIO.Controllers
                 Ret tokenData = masterModel.CheckToken(token);
                 Ret res = masterModel.CheckAceess(true);
                 if (tokenData.IstokenExpired == true || !res.status)
-                {
-                    Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
-                    return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
-                }
+                    return Refused(tokenData, res);
 
                 AppointmentModel model = new AppointmentModel();
                 var base64Pdf = "";
@@ -104,10 +109,7 @@ namespace DORNEVIO.Controllers
                 Ret tokenData = masterModel.CheckToken(token);
                 Ret res = masterModel.CheckAceess(true);
                 if (tokenData.IstokenExpired == true || !res.status)
-                {
-                    Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
-                    return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
-                }
+                    return Refused(tokenData, res);
 
                 AppointmentModel model = new AppointmentModel();
                 var base64Pdf = "";
@@ -169,10 +171,7 @@ namespace DORNEVIO.Controllers
                 Ret tokenData = masterModel.CheckToken(token);
                 Ret res = masterModel.CheckAceess(true);
                 if (tokenData.IstokenExpired == true || !res.status)
-                {
-                    Ret refused = tokenData.IstokenExpired == true ? tokenData : res;
-                    return Ok(new { status = refused.status, IstokenExpired = tokenData.IstokenExpired == true, message = refused.message, data = "" });
-                }
+                    return Refused(tokenData, res);
                 AppointmentModel entity = new AppointmentModel();
                 BookingSummary report = new BookingSummary();
                 var folderPath = System.IO.Path.GetFullPath("~\\Uploads\\Reports\\").Replace("~\\", "");
